@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using System.Security.Permissions;
+using System.Windows.Forms;
+
+namespace Asm09win
+{
+	static class Program
+	{
+		/// <summary>
+		/// アプリケーションのメイン エントリ ポイントです。
+		/// </summary>
+		[STAThread]
+		private static void Main()
+		{
+      var args = Environment.GetCommandLineArgs();
+      // The switch is matched without regard to case, and only as the first argument.
+      if(args.Length > 1 && args[1].ToLower().Equals("/clean"))
+      {
+        // Wipes the whole per-user settings folder and shows a notice; the editor does not start
+        // in this mode.
+        var localdir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\asm09win";
+        if(Directory.Exists(localdir))
+          Directory.Delete(localdir, true);
+
+        MessageBox.Show(Asm09msg.RemoveSettings, "Asm09win", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+      }
+      else
+      {
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
+        Application.Run(new frmMain());
+      }
+		}
+	}
+}

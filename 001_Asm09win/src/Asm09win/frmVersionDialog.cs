@@ -1,0 +1,26 @@
+using System;
+using System.Windows.Forms;
+
+namespace Asm09win
+{
+	public partial class frmVersionDialog : Form
+	{
+		public frmVersionDialog()
+		{
+      InitializeComponent();
+		}
+
+		private void frmVersionDialog_Load(object sender, EventArgs e)
+		{
+      // Appends to the text set by the resources, so that text is kept.
+      this.lblAuthor.Text += " sample-author";
+		}
+
+		private void btnVersionOK_Click(object sender, EventArgs e)
+		{
+      this.Close();
+      // Closing and then disposing releases the dialog at once.
+      this.Dispose();
+		}
+	}
+}
