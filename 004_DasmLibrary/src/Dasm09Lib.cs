@@ -1037,7 +1037,7 @@ namespace DasmLibrary
 		// FCC文字列出力
 		private void FCC()
 		{
-			DasmLib.BinType type = isOs9 ? DasmLib.BinType.OS9 : DasmLib.BinType.MO;
+			DasmLib.BinType type = isOs9 ? DasmLib.BinType.OS9 : DasmLib.BinType.M6809;
 			// GetWorks splits the region into runs. A run of 1 is listed as FCB; longer runs are
 			// strings.
 			foreach (int i in DasmLib.GetWorks(Binary, pc - start, bytes, type))

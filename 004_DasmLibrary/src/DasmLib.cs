@@ -511,5 +511,27 @@ namespace DasmLibrary
             I8080R = 4,
             Z80R = 5,
         }
+
+        /// <summary>
+        /// 6809のワーク種別(定義ファイルの値: FCB, FDB, FCC, RMB)
+        /// </summary>
+        public enum DataType
+        {
+            Byte = 0,
+            Word = 1,
+            String = 2,
+            Zero = 3,
+        }
+
+        /// <summary>
+        /// 8080/Z80のワーク種別(定義ファイルの値: DB, DW, 文字列DB, DS)
+        /// </summary>
+        public static class WorkType
+        {
+            public const int CODE = 0;
+            public const int DATA = 1;
+            public const int TEXT = 2;
+            public const int SPACE = 3;
+        }
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Common;
 using AsmLibrary;
-using AsmMsg = Common.Message;
+using AsmMsg = AsmLibrary.AsmMsg;
 
 namespace AsmLibrary
 {

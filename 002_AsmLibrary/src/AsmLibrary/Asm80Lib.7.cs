@@ -111,6 +111,7 @@ namespace AsmLibrary
       /// Err is 0 so that a new Param is in the error state until ParamAnalysis classifies it.
       /// </summary>
       Err = 0,
+      Empty = Err,        // オペランドなし
       Reg = 1,
       RegPair = 2,
       IX = 4,

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Common;
-using Common.Encode;
+using static Common.Encode;
 
 namespace AsmLibrary
 {
@@ -62,6 +62,7 @@ namespace AsmLibrary
       Register = 0,       // AF,BC,DE,HL,SP IX,IY,A,B,C,D,E,H,L,パリティ
       Label = 10,         // ラベル記述
       Value = 20,         // 16進数
+      Bit = 21,           // ビット番号
       String = 22,        // "～"
       Operator = 30,      // 括弧記号 ()[]{}
       Reserved = 40,      // 命令語

@@ -13,6 +13,7 @@ namespace Common
         public enum Encoding
         {
             UNKNOWN  = 0,
+            Default  = 0,     //システム既定
             SJIS     = 932, //CP932
             UTF16    = 1200,
             UTF16BE  = 1201,
@@ -24,6 +25,7 @@ namespace Common
             JIS      = 50220, //CP50220
             KANA     = 50221, //CP50221
             KANASISO = 50222, //CP50222
+            Latin1   = 28591, //ISO-8859-1
             EUC      = 51932, //CP51932
             UTF7     = 65000,
 

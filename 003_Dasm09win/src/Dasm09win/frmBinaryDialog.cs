@@ -43,16 +43,16 @@ namespace Dasm09win
 		// return binary type
 		public DasmLib.BinType Type {
 			get {
-				if (this.rdb6809.Checked) return DasmLib.BinType.BIN6809;
-				if (rdbOs9.Checked) return DasmLib.BinType.BINOS9;
+				if (this.rdb6809.Checked) return DasmLib.BinType.M6809;
+				if (rdbOs9.Checked) return DasmLib.BinType.OS9;
 				if (rdb80.Checked) {
-					if (Settings.Default.IsZ80) return DasmLib.BinType.BINZ80;
-					else return DasmLib.BinType.BIN8080;
+					if (Settings.Default.IsZ80) return DasmLib.BinType.Z80A;
+					else return DasmLib.BinType.I8080A;
 				}
 				// Any type not matched above, relocatable included, falls here. The Z80 setting
 				// picks between the two relocatable kinds, as it does for rdb80.
-				if (Settings.Default.IsZ80) return DasmLib.BinType.BINZREL;
-				else return DasmLib.BinType.BINREL;
+				if (Settings.Default.IsZ80) return DasmLib.BinType.Z80R;
+				else return DasmLib.BinType.I8080R;
 			}
 		}
 		// ---- Constructor ----
@@ -72,14 +72,14 @@ namespace Dasm09win
 			// BIN8080 and BINZ80 share one button, so the Z80 setting, not the incoming type,
 			// decides which comes back from Type.
 			switch (type) {
-				case DasmLib.BinType.BIN6809:
+				case DasmLib.BinType.M6809:
 					rdb6809.Checked = true;
 					break;
-				case DasmLib.BinType.BINOS9:
+				case DasmLib.BinType.OS9:
 					rdbOs9.Checked = true;
 					break;
-				case DasmLib.BinType.BIN8080:
-				case DasmLib.BinType.BINZ80:
+				case DasmLib.BinType.I8080A:
+				case DasmLib.BinType.Z80A:
 					rdb80.Checked = true;
 					break;
 				default:

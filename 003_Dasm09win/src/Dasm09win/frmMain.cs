@@ -734,11 +734,11 @@ namespace Dasm09win
             {
                 // The Z80 toggle keeps the container kind: HEX and HEX80 stay hex, and every other
                 // type becomes RAW or RAW80.
-                this.binType = (this.binType == DasmLibrary.DasmLib.BinType.HEX || this.binType == DasmLibrary.DasmLib.BinType.HEX80) ? DasmLibrary.DasmLib.BinType.HEX80 : DasmLibrary.DasmLib.BinType.RAW80;
+                this.binType = (this.binType == DasmLibrary.DasmLib.BinType.I8080A || this.binType == DasmLibrary.DasmLib.BinType.Z80A) ? DasmLibrary.DasmLib.BinType.Z80A : DasmLibrary.DasmLib.BinType.Z80R;
             }
             else
             {
-                this.binType = (this.binType == DasmLibrary.DasmLib.BinType.HEX || this.binType == DasmLibrary.DasmLib.BinType.HEX80) ? DasmLibrary.DasmLib.BinType.HEX : DasmLibrary.DasmLib.BinType.RAW;
+                this.binType = (this.binType == DasmLibrary.DasmLib.BinType.I8080A || this.binType == DasmLibrary.DasmLib.BinType.Z80A) ? DasmLibrary.DasmLib.BinType.I8080A : DasmLibrary.DasmLib.BinType.I8080R;
             }
             this.DisAssemble();
             this.txtMain.SelectionStart = start;
@@ -1015,7 +1015,7 @@ namespace Dasm09win
         /// </summary>
         internal void UpdateBinary(byte[] bin, int addr)
         {
-            if (this.binType != DasmLibrary.DasmLib.BinType.RAW && this.binType != DasmLibrary.DasmLib.BinType.RAW80)
+            if (this.binType != DasmLibrary.DasmLib.BinType.I8080R && this.binType != DasmLibrary.DasmLib.BinType.Z80R)
             {
                 this.Binary = bin;
             }
@@ -1153,10 +1153,10 @@ namespace Dasm09win
             switch (this.filterIndex)
             {
                 case 0x02:
-                    this.binType = DasmLibrary.DasmLib.BinType.S19;
+                    this.binType = DasmLibrary.DasmLib.BinType.M6809;
                     break;
                 case 0x03:
-                    this.binType = DasmLibrary.DasmLib.BinType.HEX;
+                    this.binType = DasmLibrary.DasmLib.BinType.I8080A;
                     break;
                 default:
                     this.binType = (DasmLibrary.DasmLib.BinType)Properties.Settings.Default.DefaultType;
@@ -1225,7 +1225,7 @@ namespace Dasm09win
             this.EnableMenuItem(this.mnuSearch);
             this.EnableMenuItem(this.mnuView);
             // Z80 view is offered only for types other than S19 and DECB.
-            this.mnuViewZ80.Enabled = (this.binType != DasmLibrary.DasmLib.BinType.S19 && this.binType != DasmLibrary.DasmLib.BinType.DECB);
+            this.mnuViewZ80.Enabled = (this.binType != DasmLibrary.DasmLib.BinType.M6809 && this.binType != DasmLibrary.DasmLib.BinType.OS9);
             this.EnableToolButton();
             this.EnableContextItem(this.ctxMainText);
 
@@ -1289,7 +1289,7 @@ namespace Dasm09win
                 }
                 // Shifting happens only for formats that carry their own load address; for raw
                 // images (RAW and RAW80) the old keys are left where they are.
-                if (this.StartAddr != binDlg.Start && this.binType != DasmLibrary.DasmLib.BinType.RAW && this.binType != DasmLibrary.DasmLib.BinType.RAW80)
+                if (this.StartAddr != binDlg.Start && this.binType != DasmLibrary.DasmLib.BinType.I8080R && this.binType != DasmLibrary.DasmLib.BinType.Z80R)
                 {
                     int shift = binDlg.Start - this.StartAddr;
                     Dictionary<int, DasmLibrary.DasmLib.Label> newLabel = new Dictionary<int, DasmLibrary.DasmLib.Label>();
@@ -1331,7 +1331,7 @@ namespace Dasm09win
                 this.CurAddr = this.StartAddr = binDlg.Start;
                 this.EntryAddr = binDlg.Entry;
                 this.binType = binDlg.Type;
-                this.mnuViewZ80.Enabled = (this.binType != DasmLibrary.DasmLib.BinType.S19 && this.binType != DasmLibrary.DasmLib.BinType.DECB);
+                this.mnuViewZ80.Enabled = (this.binType != DasmLibrary.DasmLib.BinType.M6809 && this.binType != DasmLibrary.DasmLib.BinType.OS9);
                 // The chosen type, start and entry are remembered as defaults only when the file
                 // is not S-record (2) or Intel HEX (3), because those formats supply their own
                 // addresses.
