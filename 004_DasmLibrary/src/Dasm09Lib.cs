@@ -1104,7 +1104,7 @@ namespace DasmLibrary
 		private string GetLabel(int addr)
 		{
 			if (!IsLabel)
-				return "$" + Hex4(addr);
+				return "$" + Hex4(addr & 0xffff);
 
 			// Addresses are reduced to 16 bits, so branch targets that wrap are labelled within
 			// 0000–FFFF.

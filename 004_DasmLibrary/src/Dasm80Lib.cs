@@ -571,8 +571,8 @@ namespace DasmLibrary
             codeTable.Add(0xE8, new Mnemonic("RET", "PE", 1, 1));
             codeTable.Add(0xF0, new Mnemonic("RET", "P", 1, 1));
             codeTable.Add(0xF8, new Mnemonic("RET", "M", 1, 1));
-            codeTable.Add(0xED4D, new Mnemonic("RET", "I", 1, 2));
-            codeTable.Add(0xED45, new Mnemonic("RET", "N", 1, 2));
+            codeTable.Add(0xED4D, new Mnemonic("RETI", "", 1, 2));
+            codeTable.Add(0xED45, new Mnemonic("RETN", "", 1, 2));
 
             for (int i = 0; i < 8; i++)
                 codeTable.Add(0xC7 + (i << 3), new Mnemonic("RST", (i * 8).ToString("X2") + "H", 1, 1));
@@ -597,10 +597,9 @@ namespace DasmLibrary
             codeTable.Add(0xEDBB, new Mnemonic("OTDR", "", 1, 2));
             for (int i = 0; i < 7; i++)
             {
-                // Mode 2 with no %n in the operand text makes the Replace call do nothing, so this
-                // acts like fixed text.
-                codeTable.Add(0xED40 + (R[i] << 3), new Mnemonic("IN", GetReg(r[i]) + ",(" + GetReg("C") + ")", 2, 2));
-                codeTable.Add(0xED41 + (R[i] << 3), new Mnemonic("OUT", "(" + GetReg("C") + ")," + GetReg(r[i]), 2, 2));
+                // The operand is fixed text, so these are Mode 1.
+                codeTable.Add(0xED40 + (R[i] << 3), new Mnemonic("IN", GetReg(r[i]) + ",(" + GetReg("C") + ")", 1, 2));
+                codeTable.Add(0xED41 + (R[i] << 3), new Mnemonic("OUT", "(" + GetReg("C") + ")," + GetReg(r[i]), 1, 2));
             }
 
             codeTable.Add(0x27, new Mnemonic("DAA", "", 1, 1));
@@ -1168,7 +1167,7 @@ namespace DasmLibrary
 
         private string GetSymbol(int addr)
         {
-            if (!IsLabel) return IntelHex4(addr);
+            if (!IsLabel) return IntelHex4(Get2B(addr));
 
             if (chainLabel.ContainsKey(addr))
                 return chainLabel[addr];
@@ -1246,7 +1245,7 @@ namespace DasmLibrary
 
         private int Get2B(int addr)
         {
-            return Get1B(addr + 1) * 256 + Get1B(addr);
+            return Get1B(addr) + Get1B(addr + 1) * 256;
         }
 
         //**********************************************************************
