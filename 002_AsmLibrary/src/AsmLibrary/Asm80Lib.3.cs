@@ -875,7 +875,6 @@ namespace AsmLibrary
 			// Extern addresses are reset before the final pass, because a linker may leave some
 			// unused.
 			ClearExtLabel();
-			Err.Clear();
 			Obj.Clear();
 			ifstack.Clear();
 			paramstack.Clear();
