@@ -53,9 +53,9 @@ namespace Asm09win
         internal static Common.Encode.Encoding[] Encodes = new Common.Encode.Encoding[]
         {
             Common.Encode.Encoding.UTF8,
-            Common.Encode.Encoding.Unicode,
-            Common.Encode.Encoding.UnicodeBigEndian,
-            Common.Encode.Encoding.ShiftJIS,
+            Common.Encode.Encoding.UTF16,
+            Common.Encode.Encoding.UTF16BE,
+            Common.Encode.Encoding.SJIS,
             Common.Encode.Encoding.EUC,
             Common.Encode.Encoding.JIS,
             Common.Encode.Encoding.Latin1
@@ -299,7 +299,7 @@ namespace Asm09win
             // match and the index stays inside the array.
             if (!Encodes.Contains(encode))
             {
-                encode = Common.Encode.Encoding.ShiftJIS;
+                encode = Common.Encode.Encoding.SJIS;
             }
             int enc;
             for (enc = 0; enc < Encodes.Length; enc++)

@@ -19,7 +19,7 @@ namespace Asm09win
       {
         // Wipes the whole per-user settings folder and shows a notice; the editor does not start
         // in this mode.
-        var localdir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\asm09win";
+        var localdir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Asm09win");
         if(Directory.Exists(localdir))
           Directory.Delete(localdir, true);
 

@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows.Forms;
-using AsmLib;
 using System.Collections;
-using FindResult = AsmLib.Common.FindResult;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace Asm09win

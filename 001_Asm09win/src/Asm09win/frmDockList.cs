@@ -90,9 +90,9 @@ namespace Asm09win
             dgvList.Columns["tabname"].Visible = false;
 
             //オフセット
-            dgvList.Columns.Add("index", "インデックス");
-            dgvList.Columns["index"].DataPropertyName = "index";
-            dgvList.Columns["index"].Visible = false;
+            dgvList.Columns.Add("offset", "インデックス");
+            dgvList.Columns["offset"].DataPropertyName = "offset";
+            dgvList.Columns["offset"].Visible = false;
 
             //対象行
             DataGridViewCodeColumn cl = new DataGridViewCodeColumn();
@@ -226,9 +226,9 @@ namespace Asm09win
                         maxfn = Path.GetFileName(ei.SFile).Length;
                     }
 
-                    if (maxtext < Encode.GetByteCount(ei.Message, Encode.Encoding.ShiftJIS))
+                    if (maxtext < Encode.GetByteCount(ei.Message, Encode.Encoding.SJIS))
                     {
-                        maxtext = Encode.GetByteCount(ei.Message, Encode.Encoding.ShiftJIS);
+                        maxtext = Encode.GetByteCount(ei.Message, Encode.Encoding.SJIS);
                     }
 
                     //上限
@@ -336,9 +336,9 @@ namespace Asm09win
 
                         // Width is taken from the plain text, not ColorText, so color codes do not
                         // widen the column.
-                        if (maxtext < Encode.GetByteCount(code.Text, Encode.Encoding.ShiftJIS))
+                        if (maxtext < Encode.GetByteCount(code.Text, Encode.Encoding.SJIS))
                         {
-                            maxtext = Encode.GetByteCount(code.Text, Encode.Encoding.ShiftJIS);
+                            maxtext = Encode.GetByteCount(code.Text, Encode.Encoding.SJIS);
                         }
                     }
                 }

@@ -11,7 +11,7 @@ namespace Asm09win
         /// <summary>
         /// New tabs read and write Shift-JIS unless set otherwise.
         /// </summary>
-        public Encode.Encoding FileEncoding { get; set; } = Encode.Encoding.ShiftJIS;
+        public Encode.Encoding FileEncoding { get; set; } = Encode.Encoding.SJIS;
         private frmMain main;
         /// <summary>
         /// The last undo and redo states sent to the main form, so the main form is notified only

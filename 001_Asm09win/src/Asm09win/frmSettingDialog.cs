@@ -246,7 +246,7 @@ namespace Asm09win
             // 6309命令セットを使用する
             Settings.Default.Is6309 = ckbIs6309.Checked;
             // 6809/OS-9用ソースの場合のみ反映
-            if (main.Tabs.Edit.EditMode == EditMode.BIT09 || main.Tabs.Edit.EditMode == EditMode.OS9)
+            if (main.Tabs.Edit.EditMode == EditMode.MC6809 || main.Tabs.Edit.EditMode == EditMode.OS9)
             {
                 // Only the active edit tab is changed, and only when its mode is 6809 or OS-9.
                 // Other tabs get the new value only through settings.

@@ -155,7 +155,7 @@ namespace Common
                     // occupy two columns; tabs are recalculated in CreateTextIndex.
                     CharWidth[i] = (byte)Encode.GetByteCount(
                         text[i].ToString(),
-                        Encode.Encoding.sjis);
+                        Encode.Encoding.SJIS);
                 }
                 // Index rebuild must follow the width table because tab widths are rewritten
                 // there.
@@ -177,7 +177,7 @@ namespace Common
             {
                 CharWidth[start + i] = (byte)Encode.GetByteCount(
                     text[start + i].ToString(),
-                    Encode.Encoding.sjis);
+                    Encode.Encoding.SJIS);
             }
         }
 
