@@ -101,7 +101,13 @@ namespace Common
         [Description("スクロール位置の値を取得または設定します。")]
         public Point ScrollPosition {
             get {
-                return new Point(GetScrollPos(Handle, SB_HORZ), GetScrollPos(Handle, SB_VERT));
+                // Mono has no GetScrollPos, and its scroll messages do nothing, so there the
+                // position reads as 0, 0.
+                try {
+                    return new Point(GetScrollPos(Handle, SB_HORZ), GetScrollPos(Handle, SB_VERT));
+                } catch (EntryPointNotFoundException) {
+                    return Point.Empty;
+                }
             }
             set {
                 // The thumb position goes in the high word of wParam, with SB_THUMBPOSITION in the
@@ -393,11 +399,11 @@ namespace Common
             r.Select(6, 1); r.SelectionColor = Colors.Col6;
             r.Select(7, 1); r.SelectionColor = Colors.Col7;
 
-            // The header is cut after its second line break, so the font and colour tables of the
-            // sample text are reused as the header for the real text.
-            int p1 = r.Rtf.IndexOf("\r\n");
-            p1 = r.Rtf.IndexOf("\r\n", p1 + 2);
-            string rtf = r.Rtf.Substring(0, p1 + 2);
+            // The header is cut after the line that holds the colour table, so the font and colour
+            // tables of the sample text are reused as the header for the real text. Windows ends
+            // lines with \r\n and Mono with \n.
+            int p1 = r.Rtf.IndexOf("\n", r.Rtf.IndexOf("{\\colortbl"));
+            string rtf = r.Rtf.Substring(0, p1 + 1);
 
             // テキストを指定位置に色をつけてリッチフォーマットにする
             r.Text = text;
@@ -405,6 +411,9 @@ namespace Common
 
             // カラー情報NNを \cfXに置き換える
             StringBuilder sb = new StringBuilder(r.SelectedRtf);
+            // Mono writes the marker characters as they are, so they are first put into the
+            // escaped form that Windows writes.
+            for (char c = '\x10'; c <= '\x17'; c++) sb.Replace(c.ToString(), @"\'" + ((int)c).ToString("x2"));
             // In the text, marker characters with codes 0x10 to 0x17 come out in the RTF as \'10
             // to \'17. Each one becomes a \cfN switch, so it changes the colour of the text after
             // it and takes up no place of its own. The trailing space ends the control word.
@@ -419,8 +428,10 @@ namespace Common
             text = sb.ToString();
 
             // 冒頭のフォーマット（色情報）を除去
-            p1 = text.IndexOf("\r\n");
-            text = rtf + text.Substring(p1 + 2);
+            p1 = text.IndexOf("\n", text.IndexOf("{\\fonttbl"));
+            text = rtf + text.Substring(p1 + 1);
+            // Mono also ends the last line with \par, which would add an empty line to the text.
+            if (text.EndsWith("\\par\n}\n")) text = text.Remove(text.LastIndexOf("\\par"), 4);
 
             return text;
         }

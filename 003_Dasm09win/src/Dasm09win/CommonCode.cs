@@ -29,17 +29,17 @@ namespace Dasm09win {
         /// as raw binary with start and entry taken from settings. Returns 2, 3 or 4 for the format
         /// detected.
         /// </summary>
-        internal static int GetBinaryType(string fname, ref byte[] bin, ref int start, ref int entry) {
+        internal static int GetBinaryType(string fname, out byte[] bin, out int start, out int entry) {
             try {
                 string symbol = "";
-                bin = FileUtility.ReadMotorolaS(fname, ref start, ref entry, ref symbol);
+                bin = FileUtility.ReadMotorolaS(fname, out start, out entry, out symbol);
                 return 2;
             }
             catch {
             }
 
             try {
-                bin = FileUtility.ReadIntelHex(fname, ref start, ref entry);
+                bin = FileUtility.ReadIntelHex(fname, out start, out entry);
                 return 3;
             }
             catch {

@@ -93,7 +93,7 @@ namespace Dasm09win
 		{
 			// Numeric maximum is 65535, so a start of 0xFF00 with 0x200 bytes gives 0x10100, over
 			// the limit, and is refused. The dialog then stays open with no result set.
-			if (this.numStart.Value + this.bytes > this.numStart.Maximum) {
+			if (this.numStart.Value + this.bytes - 1 > this.numStart.Maximum) {
 				MessageBox.Show(this, DasmMsg.LargeAddr, DasmMsg.BinSetup, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}

@@ -121,9 +121,10 @@ namespace Dasm09win
                 if (dlg.ShowDialog().Equals(DialogResult.OK))
                 {
                     // The whole buffer is built, not just the visible pages. list is overwritten
-                    // here, but the next paint rebuilds it only when the scroll value changes.
-                    list = BuildDump(0, obj.Length - 1);
-                    FileUtility.WriteText(dlg.FileName, list, Common.Encode.Encoding.Shift_Jis);
+                    // here, so reset makes the next paint rebuild the visible pages for hit tests.
+                    list = BuildDump(0, obj.Length);
+                    FileUtility.WriteText(dlg.FileName, list, Common.Encode.Encoding.SJIS);
+                    reset = -1;
                 }
             }
             catch (Exception msg)
@@ -223,10 +224,11 @@ namespace Dasm09win
         private void mnuEditPasteCalc_Click(object sender, EventArgs e)
         {
             string b = "";
+            int idx = (curAddr < selectStartAddr) ? curAddr : selectStartAddr;
             // At most the first 4 selected bytes are joined, big-endian, into one "$" hex value.
             for (int i = 0; i < bytes && i < 4; i++)
             {
-                b += obj[selectStartAddr - startAddr + i].ToString("X2");
+                b += obj[idx - startAddr + i].ToString("X2");
             }
             main.CalcPaste("$" + b);
         }
@@ -1008,7 +1010,7 @@ namespace Dasm09win
                     new Point(sx * x++, sy * y));
                 // A character that takes two bytes in Shift_JIS is full width and takes two
                 // columns. It advances x twice so later characters stay on the grid.
-                if (Encode.Str2Bin(c.ToString(), Encode.Encoding.Shift_Jis).Length > 1)
+                if (Encode.Str2Bin(c.ToString(), Encode.Encoding.SJIS).Length > 1)
                 {
                     ++x;
                 }
@@ -1116,7 +1118,7 @@ namespace Dasm09win
                     // 縦方向の和の出力
                     dump.Append(":" + ((byte)(dumpSum)).ToString("X2") + "  ");
                     // ASCII文字の出力
-                    dump.Append(Encode.Bin2Str(c, Encode.Encoding.Shift_Jis));
+                    dump.Append(Encode.Bin2Str(c, Encode.Encoding.SJIS));
                     dump.Append('\r');
                     dump.Append('\n');
                 }

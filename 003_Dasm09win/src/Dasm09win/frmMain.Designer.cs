@@ -35,6 +35,7 @@ namespace Dasm09win
             this.mnuEdit = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuEditLabel = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuEditWork = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnuEditClearWork = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuEditComment = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuEditSep1 = new System.Windows.Forms.ToolStripSeparator();
             this.mnuEditTitle = new System.Windows.Forms.ToolStripMenuItem();
@@ -178,7 +179,6 @@ namespace Dasm09win
             // 
             resources.ApplyResources(this.mnuFileRecentFiles, "mnuFileRecentFiles");
             this.mnuFileRecentFiles.Name = "mnuFileRecentFiles";
-            this.mnuFileRecentFiles.Click += new System.EventHandler(this.mnuFileRecentFiles_Click);
             // 
             // mnuFileSep3
             // 
@@ -197,6 +197,7 @@ namespace Dasm09win
             this.mnuEdit.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.mnuEditLabel,
             this.mnuEditWork,
+            this.mnuEditClearWork,
             this.mnuEditComment,
             this.mnuEditSep1,
             this.mnuEditTitle,
@@ -216,6 +217,12 @@ namespace Dasm09win
             resources.ApplyResources(this.mnuEditWork, "mnuEditWork");
             this.mnuEditWork.Name = "mnuEditWork";
             this.mnuEditWork.Click += new System.EventHandler(this.mnuEditWork_Click);
+            // 
+            // mnuEditClearWork
+            // 
+            resources.ApplyResources(this.mnuEditClearWork, "mnuEditClearWork");
+            this.mnuEditClearWork.Name = "mnuEditClearWork";
+            this.mnuEditClearWork.Click += new System.EventHandler(this.mnuEditClearWork_Click);
             // 
             // mnuEditComment
             // 
@@ -741,6 +748,7 @@ namespace Dasm09win
         private System.Windows.Forms.ToolStripMenuItem mnuEdit;
         private System.Windows.Forms.ToolStripMenuItem mnuEditLabel;
         private System.Windows.Forms.ToolStripMenuItem mnuEditWork;
+        private System.Windows.Forms.ToolStripMenuItem mnuEditClearWork;
         private System.Windows.Forms.ToolStripButton tlsEditLabel;
         private System.Windows.Forms.ToolStripButton tlsEditWork;
         private System.Windows.Forms.ToolStripSeparator tlsSep3;

@@ -138,7 +138,12 @@ namespace Dasm09win
             }
             Properties.Settings.Default["RecentFiles"] = recent;
             Properties.Settings.Default.Save();
-            Application.Exit();
+            // Mono raises FormClosing again from inside Application.Exit and has no guard against
+            // re-entry, so the call is skipped when this close already comes from it.
+            if (!e.CloseReason.Equals(CloseReason.ApplicationExitCall))
+            {
+                Application.Exit();
+            }
         }
         #endregion
 
@@ -182,7 +187,7 @@ namespace Dasm09win
                 if (dlg.ShowDialog().Equals(DialogResult.OK))
                 {
                     // Empty lines are dropped when the listing is written.
-                    Common.FileUtility.WriteText(dlg.FileName, this.txtMain.Text.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries), Common.Encode.Encoding.Shift_JIS);
+                    Common.FileUtility.WriteText(dlg.FileName, this.txtMain.Text.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries), Common.Encode.Encoding.SJIS);
                 }
             }
             catch (Exception err)
@@ -365,6 +370,7 @@ namespace Dasm09win
             if (this.work.ContainsKey(this.CurAddr))
             {
                 this.work.Remove(this.CurAddr);
+                this.IsUpdDef = true;
                 this.DisAssemble();
                 int idx = this.Addr2Line(this.CurAddr);
                 this.txtMain.ScrollToLine(idx);
@@ -858,7 +864,7 @@ namespace Dasm09win
 
         private void mnuOtherVer_Click(object sender, EventArgs e)
         {
-            frmVersionDialog dlg = new frmVersionDialog();
+            Asm09win.frmVersionDialog dlg = new Asm09win.frmVersionDialog();
             dlg.ShowDialog(this);
             this.txtMain.SelectionLength = 0;
         }
@@ -1421,6 +1427,9 @@ namespace Dasm09win
                 }
                 else
                 {
+                    // Under Mono a new item's Text is null rather than "", which the Equals("")
+                    // checks on open and close would throw on.
+                    this.mnuRecentFilesFile[i].Text = "";
                     this.mnuRecentFilesFile[i].Visible = false;
                 }
                 this.mnuRecentFilesFile[i].Click += new EventHandler(this.mnuFileRecentFiles_Click);
