@@ -45,25 +45,7 @@ namespace Common
         /// Colours used for a key the assigned PaintBrush does not hold; the same defaults as
         /// DataGridViewCodeCell.
         /// </summary>
-        private static Dictionary<char, Brush> DefaultBrush = new Dictionary<char, Brush>()
-        {
-            {COLOR.Fore   , Brushes.Black },
-            {COLOR.Back   , Brushes.White },
-            {COLOR.Line   , Brushes.SteelBlue},
-            {COLOR.Addr   , Brushes.DarkBlue},
-            {COLOR.Label  , Brushes.DarkCyan},
-            {COLOR.Opcode , Brushes.Purple},
-            {COLOR.Directive, Brushes.Blue},
-            {COLOR.String , Brushes.IndianRed},
-            {COLOR.Macro  , Brushes.Blue},
-            {COLOR.Comment, Brushes.Green},
-            {COLOR.Error  , Brushes.Crimson },
-            {COLOR.Warning, Brushes.Blue},
-            {COLOR.Control, Brushes.DarkGray},
-            {COLOR.Selected, new SolidBrush(Color.FromArgb(64,0,0,255))},
-            {COLOR.Hilite  , new SolidBrush(Color.FromArgb(16,0,0,0))},
-            {COLOR.Cursor  , new SolidBrush(Color.FromArgb(128,0,0,0))},
-        };
+        private static Dictionary<char, Brush> DefaultBrush = new DataGridViewCodeCell().PaintBrush;
         private Dictionary<char, Brush> brush = new Dictionary<char, Brush>(DefaultBrush);
 
         //------------------------------------------------------
