@@ -107,6 +107,12 @@ namespace Asm09win
             ((DataGridViewCodeCell)cl.CellTemplate).Hilite = hilite;
             ((DataGridViewCodeCell)cl.CellTemplate).PaintBrush = main.Tabs.Edit.PaintBrush;
             dgvList.Columns.Add(cl);
+            // Monoは追加した列を既存のデータソースに結び付けず、行の高さも自動調整しないため、
+            // 行の高さを一覧のフォントに合わせてからデータソースを設定し直す
+            dgvList.RowTemplate.Height = dgvList.DefaultCellStyle.Font.Height + 6;
+            object table = dgvList.DataSource;
+            dgvList.DataSource = null;
+            dgvList.DataSource = table;
         }
 
         /// <summary>

@@ -56,6 +56,14 @@ namespace Asm09win
         }
 
         /// <summary>
+        /// ドッキング状態の保存ファイル（設定と同じフォルダ）
+        /// </summary>
+        private string LayoutFile
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Asm09win", string.Format(Asm09msg.ConfigFile, "Asm09win")); }
+        }
+
+        /// <summary>
         /// 編集モード
         /// </summary>
         private EditMode Mode
@@ -83,7 +91,10 @@ namespace Asm09win
             UndoRedoOnOff(false, false);
 
             tree = new frmDockTree(this);
+            // 無題のタブはドッキング状態を復元してから表示する
             NewProject();
+            LoadLayout();
+            ShowTab(Tabs.CurrentTab);
             ShowTree();
         }
 
@@ -95,7 +106,11 @@ namespace Asm09win
             if (e.CloseReason.Equals(CloseReason.UserClosing) && !ConfirmSaves())
             {
                 e.Cancel = true;
+                return;
             }
+            // ドッキング状態を保存する
+            Directory.CreateDirectory(Path.GetDirectoryName(LayoutFile));
+            dockMain.SaveAsXml(LayoutFile);
         }
         #endregion
 
@@ -105,6 +120,7 @@ namespace Asm09win
             if (ConfirmSaves())
             {
                 NewProject();
+                ShowTab(Tabs.CurrentTab);
             }
         }
 
@@ -714,6 +730,30 @@ namespace Asm09win
         }
 
         /// <summary>
+        /// ドッキング状態の復元
+        /// </summary>
+        private void LoadLayout()
+        {
+            if (!File.Exists(LayoutFile))
+                return;
+            dockMain.LoadFromXml(LayoutFile, GetContent);
+        }
+
+        /// <summary>
+        /// 保存された名前（GetPersistString）に対応するビュー
+        /// </summary>
+        private IDockContent GetContent(string persist)
+        {
+            if (persist.Equals(typeof(frmDockTree).ToString()))
+                return tree;
+            // 一覧はエラー一覧として1つだけ復元する
+            if (persist.Equals(typeof(frmDockList).ToString()))
+                return errorList == null ? errorList = new frmDockList(this, 2) { Text = Asm09msg.ErrorList } : null;
+            // タブはタブ名（ファイル名）で照合する
+            return Tabs.Cast<frmDockTab>().FirstOrDefault(t => t.TabText.Equals(persist));
+        }
+
+        /// <summary>
         /// タイトルの表示
         /// </summary>
         private void SetTitle()
@@ -768,6 +808,7 @@ namespace Asm09win
                 tree.Clear();
             }
             AddTab(fname, lines, encode);
+            ShowTab(fname);
         }
 
         /// <summary>
@@ -784,7 +825,6 @@ namespace Asm09win
             // 読み込みは更新に数えない
             tab.IsEdited = false;
             tree.AddNode(fname, Asm09icon.Document_16x);
-            ShowTab(fname);
         }
 
         /// <summary>
@@ -839,7 +879,18 @@ namespace Asm09win
             dlg.InitialDirectory = Settings.Default.SourcePath;
             dlg.Filter = SourceFilter;
             dlg.FileName = Path.GetFileName(Tabs.CurrentTab);
-            return dlg.ShowDialog(this) == DialogResult.OK && SaveTab(Tabs.Current(), dlg.FileName);
+            dlg.OverwritePrompt = false;
+            if (dlg.ShowDialog(this) != DialogResult.OK)
+                return false;
+            // 他のタブで開いているファイルには保存しない
+            if (!dlg.FileName.Equals(Tabs.CurrentTab) && Tabs.Contains(dlg.FileName))
+            {
+                SendMessage(Asm09msg.TabAlreadyExists);
+                return false;
+            }
+            if (File.Exists(dlg.FileName) && MessageBox.Show(this, Asm09msg.ConfirmOverwrite, dlg.FileName, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+                return false;
+            return SaveTab(Tabs.Current(), dlg.FileName);
         }
 
         /// <summary>
@@ -1068,7 +1119,15 @@ namespace Asm09win
             }
             if (!Path.GetExtension(script).ToLower().Equals(".evs"))
             {
-                Process.Start(script, "\"" + Tabs.CurrentTab + "\"");
+                try
+                {
+                    Process.Start(script, "\"" + Tabs.CurrentTab + "\"");
+                }
+                catch (Exception err)
+                {
+                    // 起動できない場合はステータスバーに表示する
+                    SendMessage(err.Message);
+                }
                 return;
             }
 
@@ -1099,7 +1158,18 @@ namespace Asm09win
                 else if (cmd.StartsWith(Asm09msg.MacroStatusBar))
                     SendMessage(cmd.Substring(Asm09msg.MacroStatusBar.Length).Trim());
                 else if (!cmd.StartsWith("$("))
-                    Process.Start(new ProcessStartInfo("cmd.exe", "/c " + cmd) { UseShellExecute = false, CreateNoWindow = true }).WaitForExit();
+                {
+                    try
+                    {
+                        Process.Start(new ProcessStartInfo("cmd.exe", "/c " + cmd) { UseShellExecute = false, CreateNoWindow = true }).WaitForExit();
+                    }
+                    catch (Exception err)
+                    {
+                        // 実行できない場合はステータスバーに表示して以降を実行しない
+                        SendMessage(err.Message);
+                        break;
+                    }
+                }
             }
         }
 

@@ -33,6 +33,7 @@ namespace Security.Tests
         static string Status(frmMain m) => Get<ToolStripStatusLabel>(m, "stsMessage").Text;
         static frmDockTree Tree(frmMain m) => Get<frmDockTree>(m, "tree");
         static DockPanel Dock(frmMain m) => Get<DockPanel>(m, "dockMain");
+        static string Layout(frmMain m) => (string)typeof(frmMain).GetProperty("LayoutFile", Any).GetValue(m);
 
         static string Write(string name, string text, Encoding enc = null)
         {
@@ -62,6 +63,8 @@ namespace Security.Tests
                 Defaults();
                 setup?.Invoke(Settings);
                 var main = new frmMain();
+                // No layout saved by an earlier test is restored.
+                File.Delete(Layout(main));
                 try
                 {
                     main.Show();
@@ -75,6 +78,7 @@ namespace Security.Tests
                     main.Close();
                     main.Dispose();
                     // What a test saved does not outlive it.
+                    File.Delete(Layout(main));
                     Defaults();
                     Settings.Save();
                 }
@@ -248,6 +252,8 @@ namespace Security.Tests
                 // The hidden column carries the table's offset column.
                 // Every grid column binds to a column of the table, the hidden offset one too.
                 Assert.All(grid.Columns.Cast<DataGridViewColumn>(), c => Assert.Contains(c.DataPropertyName, ((DataTable)grid.DataSource).Columns.Cast<DataColumn>().Select(t => t.ColumnName)));
+                // The File and Line columns show the row's values under Mono too.
+                Assert.Equal("asm_bad.asm:2", grid.Rows[0].Cells["fname"].Value + ":" + grid.Rows[0].Cells["line"].Value);
 
                 // A row of a file that is not open opens it into the project first.
                 m.ShowTab(good);
@@ -284,7 +290,38 @@ namespace Security.Tests
                 var item = new ToolStripMenuItem { Tag = "Event1" };
                 Call(m, "mnuToolEvent_Click", item, EventArgs.Empty);
                 Assert.Equal("after $1000", Status(m));
+                // A command line that cannot be run (no cmd.exe here) ends the script with its message on the status bar.
+                Settings["EventAsm09"] = Write("fail.evs", "echo never\n$(DisplayMessage) not reached");
+                Call(m, "mnuAsmExecute_Click", null, EventArgs.Empty);
+                Assert.DoesNotContain(Status(m), new[] { "not reached", Msg("NormalEnd"), "" });
             }, s => { s["AutoAsmList"] = true; s["SwError"] = true; s["SwLabel"] = 2; s["EventAsm09"] = evs; s["Event1"] = tool; });
+        }
+
+        [Fact]
+        public void DockLayoutIsSavedOnCloseAndRestoredAtStart()
+        {
+            OnMain(m =>
+            {
+                Call(m, "ShowErrorList");
+                Dock(m).Contents.OfType<frmDockList>().Single().DockState = DockState.Float;
+                Dock(m).DockLeftPortion = 0.4;
+                Call(m, "frmMain_FormClosing", m, new FormClosingEventArgs(CloseReason.UserClosing, false));
+                var again = new frmMain();
+                try
+                {
+                    again.Show();
+                    Application.DoEvents();
+                    Assert.Equal(0.4, Dock(again).DockLeftPortion);
+                    Assert.Equal(DockState.Float, Dock(again).Contents.OfType<frmDockList>().Single().DockState);
+                    Assert.Equal(DockState.DockLeft, Tree(again).DockState);
+                    Assert.Same(again.Tabs[Msg("Untitled")], Dock(again).ActiveDocument);
+                }
+                finally
+                {
+                    again.Close();
+                    again.Dispose();
+                }
+            });
         }
 
         [Fact]
@@ -324,6 +361,40 @@ namespace Security.Tests
                 Assert.Equal(b, m.Tabs.CurrentTab);
                 Assert.Equal("SUB", m.Tabs.Edit.SelectedText);
                 Assert.Equal(new System.Drawing.Point(0, 1), m.Tabs.Edit.CursorPoint);
+            });
+        }
+
+        [Fact]
+        public void BookmarkListShowsMarkedLinesAndClearsThemAll()
+        {
+            var a = Write("mark_a.asm", Good);
+            var b = Write("mark_b.asm", "        NOP\n        RTS");
+            OnMain(m =>
+            {
+                Call(m, "OpenSource", a, false);
+                Call(m, "OpenSource", b, true);
+                Call(m.Tabs[a].Edit, "ToggleBookmark", 2);
+                Call(m.Tabs[b].Edit, "ToggleBookmark", 1);
+                Call(m, "mnuEditBookmarkList_Click", null, EventArgs.Empty);
+                var list = Dock(m).Contents.OfType<frmDockList>().Single();
+                var grid = Get<DataGridView>(list, "dgvList");
+                Assert.Equal(new[] { "mark_a.asm:3", "mark_b.asm:2" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["fname"].Value + ":" + r.Cells["line"].Value));
+                Call(list, "ctxClearBookmark_Click", null, EventArgs.Empty);
+                Assert.Equal(0, grid.Rows.Count);
+                Assert.Empty(m.Tabs[a].Edit.GetBookmarkList());
+            });
+        }
+
+        [Fact]
+        public void ViewItemsReachOpenAndLaterEditors()
+        {
+            OnMain(m =>
+            {
+                foreach (var name in new[] { "mnuViewLineNumber_Click", "mnuViewRuler_Click", "mnuViewHScroll_Click" }) Call(m, name, null, EventArgs.Empty);
+                Assert.False(m.Tabs.Edit.LineNumber || m.Tabs.Edit.Ruler || m.Tabs.Edit.ShowHScrollBar);
+                Call(m, "OpenSource", Write("view.asm", Good), true);
+                Assert.False(m.Tabs.Edit.LineNumber || m.Tabs.Edit.Ruler || m.Tabs.Edit.ShowHScrollBar);
+                Assert.False(Get<ToolStripMenuItem>(m, "mnuViewRuler").Checked);
             });
         }
 
