@@ -1070,7 +1070,8 @@ namespace Asm09win
 
             foreach (KeyValuePair<int, string> line in Asm.AssembleList)
             {
-                if (Settings.Default.SwAsmList)
+                // マクロ展開行（アドレスの後ろに+）はマクロ命令のソースを表示する時だけ
+                if (Settings.Default.SwAsmList && (Settings.Default.SwMacro || !Regex.IsMatch(Regex.Replace(line.Value, "[\x00-\x1F]", ""), @"^\d+\s+[0-9A-F]{4}\+")))
                     dgv.Rows.Add(line.Value);
                 // 行に付いたエラー・警告・メッセージ
                 if (errors.ContainsKey(line.Key))

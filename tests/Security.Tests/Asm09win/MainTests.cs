@@ -298,6 +298,24 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void AsmListShowsMacroExpansionOnlyWithSwMacro()
+        {
+            var src = Write("macro.asm", "ADDIT   MACRO   N\n        ADDA    #&N\n        ENDM\n        ADDIT   3\n        END\n");
+            OnMain(m =>
+            {
+                Call(m, "OpenSource", src, false);
+                foreach (bool sw in new[] { false, true })
+                {
+                    Settings["SwMacro"] = sw;
+                    Call(m, "mnuAsmExecute_Click", null, EventArgs.Empty);
+                    var list = Dock(m).Documents.OfType<DockContent>().Last(d => d.Text == "macro.lst");
+                    var rows = list.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value);
+                    Assert.Equal(sw, rows.Any(r => r.Contains("8B   03")));
+                }
+            }, s => { s["AutoAsmList"] = true; s["SwAsmList"] = true; });
+        }
+
+        [Fact]
         public void DockLayoutIsSavedOnCloseAndRestoredAtStart()
         {
             OnMain(m =>
