@@ -184,6 +184,8 @@ namespace Security.Tests
         {
             Assert.Equal(H("8B 03"), Asm(new Asm09Lib(), "ADDIT MACRO N| ADDA #&N| ENDM| ADDIT 3"));
             Assert.Equal(H("81 05 26 01 5F"), Asm(new Asm09Lib(), " $IF A=5| CLRB| $ENDIF"));
+            // A 16-bit register pushed for the comparison is popped whole (,S++), D as well as X.
+            Assert.Equal(H("34 06 AC E1 26 01 5F"), Asm(new Asm09Lib(), " $IF X=D| CLRB| $ENDIF"));
         }
 
         [Fact]

@@ -3914,7 +3914,7 @@ namespace AsmLibrary
             // Compares with a register by pushing it and comparing against ,S+ (,S++ for 16-bit
             // registers), which also pops it.
             return new List<string> { " PSHS " + p.Operand,
-                                      " CMP" + r1 + " ,S+" + (p.Operand.Equals("X") || p.Operand.Equals("Y") || p.Operand.Equals("U") ? "+" : ""),
+                                      " CMP" + r1 + " ,S+" + (p.Operand.Equals("X") || p.Operand.Equals("Y") || p.Operand.Equals("U") || p.Operand.Equals("D") ? "+" : ""),
                                       " LB" + opr + " " + label
                                     };
         }
