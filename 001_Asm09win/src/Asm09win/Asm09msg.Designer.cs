@@ -558,7 +558,7 @@ namespace Asm09win {
         }
         
         /// <summary>
-        ///   ファイル「{0}」は既に存在します。上書きしますか？ に類似したローカライズされた文字列を検索します。
+        ///   Overwrite に類似したローカライズされた文字列を検索します。
         /// </summary>
         internal static string Overwrite {
             get {

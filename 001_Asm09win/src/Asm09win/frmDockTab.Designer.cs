@@ -109,7 +109,6 @@ namespace Asm09win
             // txtMain
             // 
             this.txtMain.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.txtMain.CurrentIndex = 0;
             resources.ApplyResources(this.txtMain, "txtMain");
             this.txtMain.EditMode = Common.EditMode.MC6809;
             this.txtMain.EOFChar = "⭳";

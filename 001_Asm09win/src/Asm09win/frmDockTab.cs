@@ -179,11 +179,12 @@ namespace Asm09win
         private void txtMain_TextChanged(object sender, CodeEditor.TextEventArgs e)
         {
             // The flag keeps the "updated" suffix from being added to the main title more than
-            // once.
+            // once; the title shows only the current tab's state.
             if (!IsEdited)
             {
                 IsEdited = true;
-                main.Text = main.Text + " (" + Asm09msg.Updated + ")";
+                if (main.Tabs.Current() == this)
+                    main.Text = main.Text + " (" + Asm09msg.Updated + ")";
             }
 
             if (txtMain.CanUndo != canundo || txtMain.CanRedo != canredo)

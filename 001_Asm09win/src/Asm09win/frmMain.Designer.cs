@@ -551,6 +551,8 @@ namespace Asm09win
             // 
             this.tlsFindText.Name = "tlsFindText";
             this.tlsFindText.Size = new System.Drawing.Size(160, 25);
+            // Mono lays a box out at its text's width, so the minimum keeps the designed width.
+            this.tlsFindText.TextBox.MinimumSize = new System.Drawing.Size(160, 0);
             this.tlsFindText.KeyDown += new System.Windows.Forms.KeyEventHandler(this.tlsFindText_KeyDown);
             // 
             // tlsReplaceLabel
@@ -562,6 +564,7 @@ namespace Asm09win
             // 
             this.tlsReplaceText.Name = "tlsReplaceText";
             this.tlsReplaceText.Size = new System.Drawing.Size(160, 25);
+            this.tlsReplaceText.TextBox.MinimumSize = new System.Drawing.Size(160, 0);
             // 
             // tlsCase
             // 

@@ -675,7 +675,9 @@ namespace Asm09win
             mnuAsmMode80.Checked = Mode == EditMode.I8080;
             mnuAsmModeZ80.Checked = Mode == EditMode.Z80;
             mnuAsmConvert.Enabled = Mode == EditMode.I8080;
-            Asm = CreateAsm();
+            // The last assembly's result stays for List and Save object; a new mode needs a new assembler.
+            if (Asm == null || Asm.AsmMode != (int)Mode)
+                Asm = CreateAsm();
             if (Tabs.Count() > 0)
                 SetTitle();
         }
@@ -768,8 +770,9 @@ namespace Asm09win
         private void ShowTree()
         {
             mnuViewTree.Checked = Settings.Default.ShowTree;
+            // 復元した位置・前回の位置に表示する（初回は左）
             if (Settings.Default.ShowTree)
-                tree.Show(dockMain, DockState.DockLeft);
+                tree.Show(dockMain, tree.DockPanel == null ? DockState.DockLeft : tree.VisibleState);
             else
                 tree.Hide();
         }
@@ -1162,7 +1165,9 @@ namespace Asm09win
                 {
                     try
                     {
-                        Process.Start(new ProcessStartInfo("cmd.exe", "/c " + cmd) { UseShellExecute = false, CreateNoWindow = true }).WaitForExit();
+                        // Unix runs the line through /bin/sh, Windows through cmd.exe
+                        bool unix = Environment.OSVersion.Platform == PlatformID.Unix;
+                        Process.Start(new ProcessStartInfo(unix ? "/bin/sh" : "cmd.exe", unix ? "-c '" + cmd.Replace("'", "'\\''") + "'" : "/c " + cmd) { UseShellExecute = false, CreateNoWindow = true }).WaitForExit();
                     }
                     catch (Exception err)
                     {

@@ -34,6 +34,22 @@ namespace Security.Tests
         static frmDockTree Tree(frmMain m) => Get<frmDockTree>(m, "tree");
         static DockPanel Dock(frmMain m) => Get<DockPanel>(m, "dockMain");
         static string Layout(frmMain m) => (string)typeof(frmMain).GetProperty("LayoutFile", Any).GetValue(m);
+        static object Bar(frmMain m, string name) { var s = Get<StatusStrip>(m, "stsMain"); return s.GetType().GetProperty(name).GetValue(s); }
+
+        // Presses OK on the settings dialog once it is shown modal.
+        static System.Windows.Forms.Timer PressSettingOK()
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var dlg = Application.OpenForms.OfType<frmSettingDialog>().FirstOrDefault(f => f.Modal && f.Visible);
+                if (dlg == null) return;
+                timer.Stop();
+                dlg.BeginInvoke((Action)(() => Call(dlg, "btnSettingOK_Click", null, EventArgs.Empty)));
+            };
+            timer.Start();
+            return timer;
+        }
 
         static string Write(string name, string text, Encoding enc = null)
         {
@@ -107,6 +123,26 @@ namespace Security.Tests
                 Assert.True(m.Tabs.Edit.Is6309);
                 Assert.Equal(EditMode.OS9, m.Tabs.Edit.EditMode);
             }, s => { s["AsmMode"] = 1; s["Is6309"] = true; s["IsCase09"] = false; s["MaxPass"] = 7; s["ColorComment"] = System.Drawing.Color.Orange; });
+        }
+
+        [Fact]
+        public void FindBarAndStatusBarShowTheirState()
+        {
+            var a = Write("bar.asm", Good);
+            OnMain(m =>
+            {
+                // The find and replace boxes are laid out at their designed width.
+                Assert.Equal(160, Get<ToolStripTextBox>(m, "tlsFindText").Bounds.Width);
+                Assert.Equal(160, Get<ToolStripTextBox>(m, "tlsReplaceText").Bounds.Width);
+                // An opened file shows the position 1:1 before the caret moves.
+                Call(m, "OpenSource", a, false);
+                Assert.Equal((1, 1), ((int)Bar(m, "CX"), (int)Bar(m, "CY")));
+                // Insert toggles the mode word beside the position.
+                Call(m.Tabs.Edit, "OnKeyDown", new KeyEventArgs(Keys.Insert));
+                Assert.Equal("Overwrite", Bar(m, "Input"));
+                Call(m.Tabs.Edit, "OnKeyDown", new KeyEventArgs(Keys.Insert));
+                Assert.Equal(Msg("Insert"), Bar(m, "Input"));
+            });
         }
 
         [Fact]
@@ -290,11 +326,32 @@ namespace Security.Tests
                 var item = new ToolStripMenuItem { Tag = "Event1" };
                 Call(m, "mnuToolEvent_Click", item, EventArgs.Empty);
                 Assert.Equal("after $1000", Status(m));
-                // A command line that cannot be run (no cmd.exe here) ends the script with its message on the status bar.
-                Settings["EventAsm09"] = Write("fail.evs", "echo never\n$(DisplayMessage) not reached");
+                // A command line runs in the platform's shell (/bin/sh here) and the script goes on.
+                var outTxt = Path.Combine(Environment.CurrentDirectory, "out.txt");
+                File.Delete(outTxt);
+                Settings["EventAsm09"] = Write("shell.evs", "echo hi > out.txt\n$(DisplayMessage) reached");
                 Call(m, "mnuAsmExecute_Click", null, EventArgs.Empty);
-                Assert.DoesNotContain(Status(m), new[] { "not reached", Msg("NormalEnd"), "" });
+                Assert.Equal("reached", Status(m));
+                Assert.Equal("hi", File.ReadAllText(outTxt).Trim());
+                File.Delete(outTxt);
             }, s => { s["AutoAsmList"] = true; s["SwError"] = true; s["SwLabel"] = 2; s["EventAsm09"] = evs; s["Event1"] = tool; });
+        }
+
+        [Fact]
+        public void SettingsOkKeepsTheLastAssemblyForListAndSaveObject()
+        {
+            var src = Write("keep.asm", Good);
+            OnMain(m =>
+            {
+                Call(m, "OpenSource", src, false);
+                Call(m, "mnuAsmExecute_Click", null, EventArgs.Empty);
+                using (PressSettingOK())
+                    Call(m, "mnuToolSetting_Click", null, EventArgs.Empty);
+                // Save object writes Asm.Object; List shows Asm.AssembleList.
+                Assert.Equal(new byte[] { 0x86, 0x12, 0xB7, 0x10, 0x07, 0x20, 0xF9, 0x00 }, m.Asm.Object);
+                var list = (DockContent)Call(m, "ShowAsmList");
+                Assert.Equal(6, list.Controls.OfType<DataGridView>().Single().Rows.Count);
+            }, s => s["SwAsmList"] = true);
         }
 
         [Fact]
@@ -323,6 +380,7 @@ namespace Security.Tests
                 Call(m, "ShowErrorList");
                 Dock(m).Contents.OfType<frmDockList>().Single().DockState = DockState.Float;
                 Dock(m).DockLeftPortion = 0.4;
+                Tree(m).DockState = DockState.DockRight;
                 Call(m, "frmMain_FormClosing", m, new FormClosingEventArgs(CloseReason.UserClosing, false));
                 var again = new frmMain();
                 try
@@ -331,7 +389,7 @@ namespace Security.Tests
                     Application.DoEvents();
                     Assert.Equal(0.4, Dock(again).DockLeftPortion);
                     Assert.Equal(DockState.Float, Dock(again).Contents.OfType<frmDockList>().Single().DockState);
-                    Assert.Equal(DockState.DockLeft, Tree(again).DockState);
+                    Assert.Equal(DockState.DockRight, Tree(again).DockState);
                     Assert.Same(again.Tabs[Msg("Untitled")], Dock(again).ActiveDocument);
                 }
                 finally
@@ -444,6 +502,8 @@ namespace Security.Tests
                 Assert.Equal(string.Format(Msg("WordReplace"), 3), Status(m));
                 Assert.Equal("        LDB     X\n        LDB     Y", m.Tabs[a].Edit.Text);
                 Assert.True(m.Tabs[b].IsEdited);
+                // The title marks the current tab once, whichever tabs changed.
+                Assert.EndsWith("find_a.asm (" + Msg("Updated") + ")", m.Text);
             });
         }
 
