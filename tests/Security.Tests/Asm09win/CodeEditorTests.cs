@@ -126,57 +126,6 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void UndoAndRedoRestoreTextAndCaret()
-        {
-            var ed = NewEditor("NOP");
-            ed.CurrentIndex = 3;
-            Assert.False(ed.CanUndo);
-
-            // One typed run is one step; Enter starts another.
-            Type(ed, "AB");
-            Key(ed, Keys.Enter);
-            Type(ed, "C");
-            AssertAgree(ed, "NOPAB\nC", 7);
-
-            Key(ed, Keys.Z | Keys.Control);
-            Key(ed, Keys.Z | Keys.Control);
-            AssertAgree(ed, "NOPAB", 5);
-            Assert.True(ed.CanRedo);
-            ed.Undo();
-            AssertAgree(ed, "NOP", 3);
-            Assert.False(ed.CanUndo);
-
-            Key(ed, Keys.Y | Keys.Control);
-            AssertAgree(ed, "NOPAB", 5);
-
-            // A new edit clears what could be redone.
-            Type(ed, "!");
-            Assert.False(ed.CanRedo);
-            ed.Undo();
-            ed.Undo();
-            AssertAgree(ed, "NOP", 3);
-        }
-
-        [Fact]
-        public void CutAndPasteMoveTextThroughTheClipboard()
-        {
-            var ed = NewEditor("ONE\nTWO\n");
-            Key(ed, Keys.Down | Keys.Shift);
-            Assert.Equal("ONE\n", ed.SelectedText);
-            ed.CutKey();
-            AssertAgree(ed, "TWO\n", 0);
-            Assert.Equal("ONE" + Environment.NewLine, Clipboard.GetText());
-
-            // Pasted line ends become "\n" again.
-            Key(ed, Keys.End | Keys.Control);
-            ed.PasteKey();
-            AssertAgree(ed, "TWO\nONE\n", 8);
-            ed.Undo();
-            ed.Undo();
-            AssertAgree(ed, "ONE\nTWO\n", 4);
-        }
-
-        [Fact]
         public void BackspaceAndDeleteJoinLines()
         {
             var ed = NewEditor("AB\nCD");
@@ -242,20 +191,6 @@ namespace Security.Tests
 
             ed.ClearBookmark();
             Assert.Empty(ed.GetBookmarkList());
-        }
-
-        [Fact]
-        public void ReferencesAndLabelsOfA6809Source()
-        {
-            var ed = NewEditor(Src09);
-            Assert.Equal(new[] { "START", "LOOP", "MSG" }, ed.Labels.Keys);
-            Assert.Equal(Src09.IndexOf("LOOP"), ed.Labels["LOOP"]);
-
-            // Definition and use, as (physical line, column).
-            Assert.Equal(new[] { new Point(2, 0), new Point(3, 5) }, ed.GetReferencedPos("LOOP"));
-            Assert.Empty(ed.GetReferencedPos("loop"));
-            ed.IsCase = false;
-            Assert.Equal(2, ed.GetReferencedPos("loop").Count);
         }
 
         [Fact]

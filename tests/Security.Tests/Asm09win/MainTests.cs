@@ -235,6 +235,39 @@ namespace Security.Tests
                 Call(m, "mnuEditDel_Click", null, EventArgs.Empty);
                 Assert.Equal("NOP", m.Tabs.Edit.Text);
                 Assert.False(item("mnuEditCut").Enabled);
+
+                // One typed run is one undo step and Enter starts another; undo and redo (the keys
+                // or the menu) put the caret back, and a new edit leaves nothing to redo.
+                var ed = m.Tabs.Edit;
+                Action<string> type = t => { foreach (char c in t) Call(ed, "OnKeyPress", new KeyPressEventArgs(c)); };
+                Action<Keys> key = k => Call(ed, "OnKeyDown", new KeyEventArgs(k));
+                ed.CurrentIndex = 3;
+                type("AB");
+                key(Keys.Enter);
+                type("C");
+                key(Keys.Z | Keys.Control);
+                Call(m, "mnuEditUndo_Click", null, EventArgs.Empty);
+                Assert.Equal(("NOPAB", 5), (ed.Text, ed.CurrentIndex));
+                Call(m, "mnuEditUndo_Click", null, EventArgs.Empty);
+                Assert.Equal(("NOP", 3), (ed.Text, ed.CurrentIndex));
+                key(Keys.Y | Keys.Control);
+                Assert.Equal(("NOPAB", 5), (ed.Text, ed.CurrentIndex));
+                Assert.True(item("mnuEditRedo").Enabled);
+                type("!");
+                Assert.False(item("mnuEditRedo").Enabled);
+
+                // Cut lines reach the clipboard with the system's line ends; pasted ones become "\n" again.
+                ed.Text = "ONE\nTWO\n";
+                Select(ed, 0, 4);
+                Call(m, "mnuEditCut_Click", null, EventArgs.Empty);
+                Assert.Equal(("TWO\n", 0), (ed.Text, ed.CurrentIndex));
+                Assert.Equal("ONE" + Environment.NewLine, Clipboard.GetText());
+                ed.CurrentIndex = 4;
+                Call(m, "mnuEditPaste_Click", null, EventArgs.Empty);
+                Assert.Equal(("TWO\nONE\n", 8), (ed.Text, ed.CurrentIndex));
+                Call(m, "mnuEditUndo_Click", null, EventArgs.Empty);
+                Call(m, "mnuEditUndo_Click", null, EventArgs.Empty);
+                Assert.Equal(("ONE\nTWO\n", 4), (ed.Text, ed.CurrentIndex));
             });
         }
 
@@ -419,7 +452,7 @@ namespace Security.Tests
         [Fact]
         public void GotoDefinitionAndReferencesFollowLabelsAcrossTabs()
         {
-            var a = Write("def_a.asm", "        ORG     $1000\n        JSR     SUB\n        JSR     SUB\n        END");
+            var a = Write("def_a.asm", "        ORG     $1000\n        JSR     SUB\n        JSR     SUB\n        JSR     sub\n        END");
             var b = Write("def_b.asm", "        NOP\nSUB     RTS");
             OnMain(m =>
             {
@@ -428,10 +461,18 @@ namespace Security.Tests
                 m.ShowTab(a);
                 var at = m.Tabs.Edit.Text.IndexOf("SUB");
                 Select(m.Tabs.Edit, at, at + 3);
-                m.FindReferences();
-                var list = Dock(m).Contents.OfType<frmDockList>().Single();
-                var rows = ((DataTable)Get<DataGridView>(list, "dgvList").DataSource).Rows.Cast<DataRow>();
-                Assert.Equal(new[] { "2:" + a, "2:" + b, "3:" + a }, rows.Select(r => r["line"] + ":" + r["tabname"]).OrderBy(s => s, StringComparer.Ordinal));
+                // Each row is a definition or use (line:column:file); "sub" counts only when case is ignored.
+                Func<string[]> refs = () =>
+                {
+                    m.FindReferences();
+                    var list = Dock(m).Contents.OfType<frmDockList>().Last();
+                    var rows = ((DataTable)Get<DataGridView>(list, "dgvList").DataSource).Rows.Cast<DataRow>();
+                    return rows.Select(r => r["line"] + ":" + r["offset"] + ":" + r["tabname"]).OrderBy(s => s, StringComparer.Ordinal).ToArray();
+                };
+                Assert.Equal(new[] { "2:0:" + b, "2:16:" + a, "3:16:" + a }, refs());
+                m.Tabs.IsCase = false;
+                Assert.Equal(new[] { "2:0:" + b, "2:16:" + a, "3:16:" + a, "4:16:" + a }, refs());
+                m.Tabs.IsCase = true;
 
                 m.GotoDefinition();
                 Assert.Equal(b, m.Tabs.CurrentTab);
