@@ -69,7 +69,7 @@ namespace Dasm09win
 			this.numStart.Value = start;
 			this.numEntry.Value = entry;
 			this.bytes = bytes;
-			// BIN8080 and BINZ80 share one button, so the Z80 setting, not the incoming type,
+			// I8080A and Z80A share one button, so the Z80 setting, not the incoming type,
 			// decides which comes back from Type.
 			switch (type) {
 				case DasmLib.BinType.M6809:
@@ -91,7 +91,7 @@ namespace Dasm09win
 		// On OK, check the start offset is valid.
 		void BtnOK_Click(object sender, EventArgs e)
 		{
-			// Numeric maximum is 65535, so a start of 0xFF00 with 0x200 bytes gives 0x10100, over
+			// Numeric maximum is 65535, so a start of 0xFF00 with 0x200 bytes gives 0x100FF, over
 			// the limit, and is refused. The dialog then stays open with no result set.
 			if (this.numStart.Value + this.bytes - 1 > this.numStart.Maximum) {
 				MessageBox.Show(this, DasmMsg.LargeAddr, DasmMsg.BinSetup, MessageBoxButtons.OK, MessageBoxIcon.Hand);

@@ -738,8 +738,8 @@ namespace Dasm09win
             this.mnuViewZ80.Checked ^= true;
             if (this.mnuViewZ80.Checked)
             {
-                // The Z80 toggle keeps the container kind: HEX and HEX80 stay hex, and every other
-                // type becomes RAW or RAW80.
+                // The Z80 toggle keeps the kind of image: I8080A and Z80A stay absolute, and every
+                // other type becomes the relocatable I8080R or Z80R.
                 this.binType = (this.binType == DasmLibrary.DasmLib.BinType.I8080A || this.binType == DasmLibrary.DasmLib.BinType.Z80A) ? DasmLibrary.DasmLib.BinType.Z80A : DasmLibrary.DasmLib.BinType.Z80R;
             }
             else
@@ -1230,7 +1230,7 @@ namespace Dasm09win
             this.EnableMenuItem(this.mnuEdit);
             this.EnableMenuItem(this.mnuSearch);
             this.EnableMenuItem(this.mnuView);
-            // Z80 view is offered only for types other than S19 and DECB.
+            // Z80 view is offered only for types other than M6809 and OS9.
             this.mnuViewZ80.Enabled = (this.binType != DasmLibrary.DasmLib.BinType.M6809 && this.binType != DasmLibrary.DasmLib.BinType.OS9);
             this.EnableToolButton();
             this.EnableContextItem(this.ctxMainText);
@@ -1293,8 +1293,8 @@ namespace Dasm09win
                     this.dumpDlg.Close();
                     this.dumpDlg.Dispose();
                 }
-                // Shifting happens only for formats that carry their own load address; for raw
-                // images (RAW and RAW80) the old keys are left where they are.
+                // Shifting happens only for formats that carry their own load address; for
+                // relocatable images (I8080R and Z80R) the old keys are left where they are.
                 if (this.StartAddr != binDlg.Start && this.binType != DasmLibrary.DasmLib.BinType.I8080R && this.binType != DasmLibrary.DasmLib.BinType.Z80R)
                 {
                     int shift = binDlg.Start - this.StartAddr;
