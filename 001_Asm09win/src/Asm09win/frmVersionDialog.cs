@@ -14,6 +14,8 @@ namespace Asm09win
 		{
       // Appends to the text set by the resources, so that text is kept.
       this.lblAuthor.Text += " sample-author";
+      // The dialog is shared by both programs; it names the one whose window opened it.
+      this.lblTitle.Text = this.lblTitle.Text.Replace("Asm09win", this.Owner.ProductName);
 		}
 
 		private void btnVersionOK_Click(object sender, EventArgs e)

@@ -447,6 +447,9 @@ namespace Common
                     base.Text = "";
                 } else
                 {
+                    // Under Mono the selection would still point into the old text while the new
+                    // one is painted; the callers restore it afterwards.
+                    Select(0, 0);
                     base.Rtf = GetRichText(value);
                 }
                 // Replacing the whole text makes the stored positions useless, so both histories

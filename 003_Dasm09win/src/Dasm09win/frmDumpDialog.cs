@@ -203,6 +203,8 @@ namespace Dasm09win
                 {
                     main.WorkTable.Add(addr, new DasmLibrary.DasmLib.Work(2, bytes, false));
                 }
+                // As with the main window's work dialog, the definition file now has changes to save.
+                main.IsUpdDef = true;
                 main.UpdateBinary(obj, addr);
                 this.Focus();
             }
@@ -254,6 +256,9 @@ namespace Dasm09win
                 tmrCursor.Enabled = true;
                 isUpper = true;
                 mnuEditDel.Enabled = true;
+                // Under Mono the keys go to the control that has the focus, which may still be the
+                // listing; the dump takes it here, and KeyPreview hands the keys to the form.
+                picDump.Focus();
             }
             else
             {
@@ -456,7 +461,9 @@ namespace Dasm09win
             frmAddrDialog dlg = new frmAddrDialog(moveToAddr);
             if (dlg.ShowDialog(this) == DialogResult.OK)
             {
-                curAddr = selectStartAddr = moveToAddr = dlg.Addr;
+                moveToAddr = dlg.Addr;
+                // As in the listing, an address outside the image goes to the nearest end of it.
+                curAddr = selectStartAddr = Math.Min(Math.Max(dlg.Addr, startAddr), startAddr + obj.Length - 1);
                 this.bytes = 1;
                 MoveToCurrent();
             }
@@ -683,6 +690,7 @@ namespace Dasm09win
                     tmrCursor.Enabled = true;
                     isUpper = true;
                     mnuEditDel.Enabled = true;
+                    picDump.Focus();
                     picDump.Invalidate();
                 }
             }

@@ -31,7 +31,7 @@ namespace Dasm09win
         private int CurAddr;
         private int filterIndex = 0;
         private int SelAddr = 0;
-        private bool IsUpdDef = false;
+        internal bool IsUpdDef = false;
         private Find find;
         private DasmLibrary.DasmLib.BinType binType = 0;
         #endregion
@@ -613,6 +613,8 @@ namespace Dasm09win
         private void mnuSearchCurrent_Click(object sender, EventArgs e)
         {
             this.txtMain.ScrollToLine(this.txtMain.Line);
+            // Mono ignores EM_SETSCROLLPOS; there the caret itself brings its line into view.
+            this.txtMain.ScrollToCaret();
         }
 
         private void tlsMoveCurrent_Click(object sender, EventArgs e)

@@ -48,14 +48,15 @@ namespace Security.Tests
             throw new MissingFieldException(name);
         }
 
-        static T Get<T>(object o, string name) => (T)FindField(o.GetType(), name).GetValue(o);
-        static void Set(object o, string name, object value) => FindField(o.GetType(), name).SetValue(o, value);
-        static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, Any).Invoke(o, args);
+        internal static T Get<T>(object o, string name) => (T)FindField(o.GetType(), name).GetValue(o);
+        internal static void Set(object o, string name, object value) => FindField(o.GetType(), name).SetValue(o, value);
+        internal static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, Any).Invoke(o, args);
         static object CallStatic(string type, string name, params object[] args) => Prog.GetType(type).GetMethod(name, Any).Invoke(null, args);
-        static void Click(object o, string handler) => Call(o, handler, null, EventArgs.Empty);
+        internal static void Click(object o, string handler) => Call(o, handler, null, EventArgs.Empty);
 
-        // Answers the next modal forms in order; each answer runs after the timer tick returns.
-        static Timer Answer(params Action<Form>[] answers)
+        // Answers the next modal forms in order; each answer runs after the timer tick returns. DialogTests
+        // answers the dialogs with it too.
+        internal static Timer Answer(params Action<Form>[] answers)
         {
             var queue = new Queue<Action<Form>>(answers);
             var seen = new HashSet<Form>();
@@ -361,7 +362,7 @@ namespace Security.Tests
         }
 
         // Job 9: closing saves size, recent files and the colours (Mono would read defaults back as
-        // Color.Empty); About is the assembler's box; /clean removes the folder user.config is kept in.
+        // Color.Empty); About is the assembler's box, naming the disassembler; /clean removes the folder user.config is kept in.
         [Fact]
         public void ClosingSavesSettingsAboutAndClean()
         {
@@ -371,6 +372,7 @@ namespace Security.Tests
             Form about = null;
             using (Answer(f => { about = f; Result(DialogResult.OK)(f); })) Click(main, "mnuOtherVer_Click");
             Assert.IsType<Asm09win.frmVersionDialog>(about);
+            Assert.StartsWith("Dasm09win ", Get<Label>(about, "lblTitle").Text);
 
             Call(main, "frmMain_FormClosing", null, new FormClosingEventArgs(CloseReason.ApplicationExitCall, false));
             Settings.Reload();
@@ -383,6 +385,107 @@ namespace Security.Tests
             for (int i = 0; i < 300 && Directory.Exists(settings) && !clean.HasExited; i++) System.Threading.Thread.Sleep(100);
             if (!clean.HasExited) clean.Kill();
             Assert.False(Directory.Exists(settings), clean.StandardError.ReadToEnd());
+        }
+
+        // 20 times LDA #$41 / LDB #$02 / LDX #$2000 / RTS: a listing longer than the window.
+        static readonly byte[] Long = Enumerable.Repeat(Hex("86 41 C6 02 8E 20 00 39"), 20).SelectMany(b => b).ToArray();
+
+        // The listing is painted while Rtf is replaced; under Mono the selection must not point into
+        // the old text then (NullReferenceException in WndProc, routed to ThreadException).
+        [Fact]
+        public void ListingPaintsWhenItIsRebuilt()
+        {
+            var errors = new List<Exception>();
+            System.Threading.ThreadExceptionEventHandler log = (s, e) => errors.Add(e.Exception);
+            Application.ThreadException += log;
+            try
+            {
+                frmMain main = NewMain();
+                Open(main, File("long.bin", Long), Binary("rdb6809", 0x1000));
+                var txt = Get<RichTextBox>(main, "txtMain");
+                txt.Select(txt.GetFirstCharIndexFromLine(txt.Lines.Length - 2), 0);
+                Open(main, File("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
+            }
+            finally
+            {
+                Application.ThreadException -= log;
+            }
+            Assert.Empty(errors);
+        }
+
+        // Search > Current brings the caret line back into view after the listing was scrolled away.
+        [Fact]
+        public void SearchCurrentScrollsTheCaretLineIntoView()
+        {
+            frmMain main = NewMain();
+            Open(main, File("long.bin", Long), Binary("rdb6809", 0x1000));
+            var txt = Get<RichTextBox>(main, "txtMain");
+            txt.Select(txt.GetFirstCharIndexFromLine(5), 0);
+            for (int i = 0; i < 30; i++) Call(txt, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, -120));
+            int Y() => txt.GetPositionFromCharIndex(txt.SelectionStart).Y;
+            Assert.True(Y() < 0);
+            Click(main, "mnuSearchCurrent_Click");
+            Assert.InRange(Y(), 0, txt.ClientSize.Height - 1);
+        }
+
+        // A key goes where the focus is, as the message loop delivers it.
+        static void Key(int msg, int code)
+        {
+            Control Focused(Control c) => c.Focused ? c : c.Controls.Cast<Control>().Select(Focused).FirstOrDefault(f => f != null);
+            Control to = Application.OpenForms.Cast<Form>().Select(Focused).First(f => f != null);
+            Call(to, "WndProc", Message.Create(to.Handle, msg, (IntPtr)code, IntPtr.Zero));
+        }
+
+        // The dump's edit mode, turned on from its menu while the listing has the focus, takes the keys
+        // typed next: Insert switches to overwrite, "39" replaces the byte and Enter hands it to the listing.
+        [Fact]
+        public void DumpEditModeTakesTypedKeys()
+        {
+            frmMain main = NewMain();
+            Open(main, File("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
+            Click(main, "mnuViewDump_Click");
+            var dump = Get<frmDumpDialog>(main, "dumpDlg");
+            var txt = Get<RichTextBox>(main, "txtMain");
+            txt.Select(txt.GetFirstCharIndexFromLine((int)Call(main, "Addr2Line", 0x1003)), 0);
+            Call(main, "TxtMain_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            txt.Focus();
+            Click(dump, "mnuEditMode_Click");
+            const int WM_KEYDOWN = 0x100, WM_CHAR = 0x102;
+            Key(WM_KEYDOWN, (int)Keys.Insert);
+            foreach (char c in "39\r") Key(WM_CHAR, c);
+            byte[] edited = Get<byte[]>(main, "Binary");
+            Assert.Equal((Prog09().Length, 0x39, 0x41), (edited.Length, edited[3], edited[4]));
+            Assert.Matches("1003 39 .*RTS", Listing(main));
+        }
+
+        // A work area defined from the dump asks to save the definition file, as one set in the listing does.
+        [Fact]
+        public void DumpWorkAreaAsksToSaveTheDefinitionFile()
+        {
+            frmMain main = NewMain();
+            string bin = File("prog.bin", Prog09());
+            Open(main, bin, Binary("rdb6809", 0x1000));
+            Click(main, "mnuViewDump_Click");
+            var dump = Get<frmDumpDialog>(main, "dumpDlg");
+            Set(dump, "curAddr", 0x100E); Set(dump, "selectStartAddr", 0x100E); Set(dump, "bytes", 5);
+            Click(dump, "mnuEditWork_Click");
+            Assert.Contains("FCC /HELLO/", Listing(main));
+            using (Answer(Result(DialogResult.Cancel))) Assert.False((bool)Call(main, "OpenFile", bin));
+        }
+
+        // Go to address in the dump goes to the nearest end of the image for an address outside it.
+        [Fact]
+        public void DumpGoesToNearestAddress()
+        {
+            frmMain main = NewMain();
+            Open(main, File("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
+            Click(main, "mnuViewDump_Click");
+            var dump = Get<frmDumpDialog>(main, "dumpDlg");
+            Action<Form> Addr(int a) => f => { Get<NumericUpDown>(f, "numAddr").Value = a; Click(f, "btnOK_Click"); };
+            using (Answer(Addr(0x0800))) Click(dump, "mnuSearchMoveAddr_Click");
+            Assert.Equal(0x1000, Get<int>(dump, "curAddr"));
+            using (Answer(Addr(0xF000))) Click(dump, "mnuSearchMoveAddr_Click");
+            Assert.Equal(0x1000 + Prog09().Length - 1, Get<int>(dump, "curAddr"));
         }
     }
 }
