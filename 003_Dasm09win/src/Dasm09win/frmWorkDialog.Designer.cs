@@ -30,7 +30,6 @@ namespace Dasm09win {
 			this.lblBytes = new System.Windows.Forms.Label();
 			this.numBytes = new System.Windows.Forms.NumericUpDown();
 			this.btnOK = new System.Windows.Forms.Button();
-			this.btnDelete = new System.Windows.Forms.Button();
 			this.btnCancel = new System.Windows.Forms.Button();
 			this.numBytes.BeginInit();
 			this.SuspendLayout();
@@ -78,6 +77,12 @@ namespace Dasm09win {
             0,
             0,
             0});
+			// 0 bytes would stop the listing at the area; Edit > Clear work removes an area.
+			this.numBytes.Minimum = new decimal(new int[] {
+            1,
+            0,
+            0,
+            0});
 			this.numBytes.Name = "numBytes";
 			this.numBytes.Size = new System.Drawing.Size(120, 19);
 			this.numBytes.TabIndex = 1;
@@ -91,16 +96,6 @@ namespace Dasm09win {
 			this.btnOK.Text = "OK";
 			this.btnOK.UseVisualStyleBackColor = true;
 			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
-			// 
-			// btnDelete
-			// 
-			this.btnDelete.Location = new System.Drawing.Point(93, 102);
-			this.btnDelete.Name = "btnDelete";
-			this.btnDelete.Size = new System.Drawing.Size(75, 25);
-			this.btnDelete.TabIndex = 3;
-			this.btnDelete.Text = "解除";
-			this.btnDelete.UseVisualStyleBackColor = true;
-			this.btnDelete.Click += new System.EventHandler(this.btnDelete_Click);
 			// 
 			// btnCancel
 			// 
@@ -120,7 +115,6 @@ namespace Dasm09win {
 			this.CancelButton = this.btnCancel;
 			this.ClientSize = new System.Drawing.Size(261, 139);
 			this.Controls.Add(this.btnCancel);
-			this.Controls.Add(this.btnDelete);
 			this.Controls.Add(this.btnOK);
 			this.Controls.Add(this.numBytes);
 			this.Controls.Add(this.lblBytes);
@@ -151,7 +145,6 @@ namespace Dasm09win {
 		private System.Windows.Forms.Label lblBytes;
 		private System.Windows.Forms.NumericUpDown numBytes;
 		private System.Windows.Forms.Button btnOK;
-		private System.Windows.Forms.Button btnDelete;
 		private System.Windows.Forms.Button btnCancel;
 	}
 }

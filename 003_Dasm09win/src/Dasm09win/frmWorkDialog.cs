@@ -5,7 +5,7 @@ using DasmLibrary;
 
 namespace Dasm09win {
 	/// <summary>
-	/// 指定アドレスのワーク(データ領域)を設定・解除するダイアログ
+	/// 指定アドレスのワーク(データ領域)を設定するダイアログ(解除は[編集]-[ワーク領域を解除])
 	/// </summary>
 	public partial class frmWorkDialog : Form {
 		private int addr;
@@ -53,8 +53,6 @@ namespace Dasm09win {
 				if(bytes == 0) {
 					numBytes.Value = workTable[addr].Bytes;
 				}
-			} else {
-				btnDelete.Enabled = false;
 			}
 		}
 
@@ -64,10 +62,7 @@ namespace Dasm09win {
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
 		private void btnOK_Click(object sender, EventArgs e) {
-			// 0バイトはワークを解除
-			if(numBytes.Value == 0) {
-				workTable.Remove(addr);
-			} else if(workTable.ContainsKey(addr)) {
+			if(workTable.ContainsKey(addr)) {
 				workTable[addr].Type = cmbType.SelectedIndex;
 				workTable[addr].Bytes = (int)numBytes.Value;
 				workTable[addr].Auto = false;
@@ -76,16 +71,6 @@ namespace Dasm09win {
 			}
 			this.DialogResult = DialogResult.OK;
 			Close();
-		}
-
-		/// <summary>
-		/// 解除ボタン
-		/// </summary>
-		/// <param name="sender"></param>
-		/// <param name="e"></param>
-		private void btnDelete_Click(object sender, EventArgs e) {
-			numBytes.Value = 0;
-			btnOK_Click(sender, e);
 		}
 	}
 }
