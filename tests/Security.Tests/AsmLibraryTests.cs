@@ -166,8 +166,72 @@ namespace Security.Tests
             var a = new Asm80Lib();
             Assert.Equal(0, a.Execute(main, File.ReadAllLines(main)));
             Assert.Equal(H("C6 05"), a.Object);
-            Assert.Contains("V EQU 5", a.GetIncludedSource(main, dir, false, false));
-            Assert.Equal(new[] { "INC80.ASM", "MAIN80.ASM" }, a.GetFileNames(main).Select(Path.GetFileName).OrderBy(s => s));
+            // The MACLIB file (default extension .lib) is listed and merged like an INCLUDE file.
+            var merged = a.GetIncludedSource(main, dir, false, false);
+            Assert.Contains("V EQU 5", merged);
+            Assert.Contains("ADDIT MACRO N", merged);
+            Assert.Equal(new[] { "DEFS.LIB", "INC80.ASM", "MAIN80.ASM" }, a.GetFileNames(main).Select(Path.GetFileName).OrderBy(s => s));
+        }
+
+        [Fact]
+        public void LibPathInsideTheSourceFolderStillFindsFilesNextToTheSource()
+        {
+            Put("X.ASM", "V EQU 5");
+            var m09 = Put("m09.asm", " LIB X.ASM| FCB V");
+            var m80 = Put("m80.asm", " INCLUDE X.ASM| DB V");
+            foreach (AsmLib a in new AsmLib[] { new Asm09Lib(), new Asm80Lib() })
+            {
+                a.LibPath = Path.Combine(dir, "lib");
+                var main = a is Asm09Lib ? m09 : m80;
+                Assert.Equal(0, a.Execute(main, File.ReadAllLines(main)));
+                Assert.Equal(H("05"), a.Object);
+            }
+        }
+
+        [Fact]
+        public void Z80RelativeBranchesReachAbove8000H()
+        {
+            Assert.Equal(H("3E 01 18 FC 10 FA"), Asm(new Asm80Lib(), " ORG 8000H|START: LD A,1| JR START| DJNZ START| END START"));
+            // Across 8000H as well.
+            Assert.Equal(H("18 00 18 FC"), Asm(new Asm80Lib(), " ORG 7FFEH|START: JR NEXT|NEXT: JR START"));
+            // GOTO picks JR there as below 8000H.
+            Assert.Equal(H("00 18 FD"), Asm(new Asm80Lib(), " ORG 8000H|START: NOP| GOTO START"));
+        }
+
+        [Fact]
+        public void EntryAddressAbove8000IsUnsignedInIntelHex()
+        {
+            var a = new Asm09Lib();
+            Asm(a, " ORG $C000|START LDA #1| BRA START| END START");
+            Assert.Equal(0xC000, a.EntryAddr);
+            var h = Path.Combine(dir, "c000.hex");
+            FileUtility.WriteIntelHex(h, a.Object, a.StartAddr, a.EntryAddr);
+            Assert.Contains(":040000050000C00037", File.ReadAllLines(h));
+        }
+
+        [Fact]
+        public void LinkAddsTheStartAddressToTheWholeWord()
+        {
+            // DATA is the program-relative word 00FCH; linked at 4020H it becomes 411CH.
+            var m = Rel(" CSEG|MAIN: LD HL,DATA| DS 0F9H|DATA: DB 0| END MAIN");
+            var l = new Asm80Lib();
+            l.ClearLink();
+            l.AddLink(m);
+            Assert.Equal(0, l.Link(out var bin, 0x4020));
+            Assert.Equal(H("21 1C 41"), bin.Take(3));
+        }
+
+        [Fact]
+        public void ProcsAreKeptWithRemoveUnusedOff()
+        {
+            Assert.Equal(H("39"), Asm(new Asm09Lib { RemoveUnused = false }, "SUB PROC| RTS| ENDP"));
+            Assert.Equal(H("C9"), Asm(new Asm80Lib { RemoveUnused = false }, "SUB: PROC| RET| ENDP"));
+        }
+
+        [Fact]
+        public void ForcedShortPcrOffsetToAForwardLabelWithoutOptimize()
+        {
+            Assert.Equal(H("30 8C 00 12"), Asm(new Asm09Lib { IsOptimize = false }, " ORG $1000| LEAX <FWD,PCR|FWD NOP"));
         }
 
         [Fact]

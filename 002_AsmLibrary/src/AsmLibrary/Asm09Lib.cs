@@ -531,11 +531,11 @@ namespace AsmLibrary
         public override int Execute(string fname, string[] source)
         {
             // The source file's directory is appended to LibPath once, so LIB/USE files next to
-            // the source are found; the match ignores case.
+            // the source are found; whole ';'-separated entries are compared, ignoring case.
             if (!"".Equals(fname))
             {
                 var path = Path.GetDirectoryName(fname);
-                if (!LibPath.ToUpper().Contains(path.ToUpper())) LibPath += ";" + path;
+                if (!LibPath.ToUpper().Split(';').Any(s => s.Trim().Equals(path.ToUpper()))) LibPath += ";" + path;
             }
 
             // Tables are rebuilt on every Execute so one instance can be reused; IsCase must be
@@ -1665,9 +1665,9 @@ namespace AsmLibrary
             if (!IsAssemble || !IsOpcode("PROC")) return false;
 
             var nCntProc = 0;
-            // ProcList is null when RemoveUnused is off, so Contains would throw on a labelled
-            // PROC; this path relies on RemoveUnused being set.
-            if (!Label.Equals("") && !ProcList.Contains(GetLocalLabel(Label)))
+            // Only with RemoveUnused is an unused labelled PROC skipped; ProcList is not built
+            // (null, or left from an earlier run) when RemoveUnused is off.
+            if (RemoveUnused && !Label.Equals("") && !ProcList.Contains(GetLocalLabel(Label)))
             {
                 line++;
                 while (line < asmText.Length)
@@ -2887,7 +2887,7 @@ namespace AsmLibrary
                         DP = dp;
                         break;
                     case "END":
-                        if (Operand.Count() > 0 && !IsP1) EntryAddr = Calc(Operand);
+                        if (Operand.Count() > 0 && !IsP1) EntryAddr = (UInt16)Calc(Operand);
                         break;
                     case "EQU": case "SET":
                         EQUSET();
@@ -3264,8 +3264,9 @@ namespace AsmLibrary
                     {
                         // PCR offset is relative to the end of an instruction using an 8-bit
                         // offset; when 16 bits is chosen, one is subtracted for the extra byte.
+                        // '<' forces 8 bits, even for a label not yet known.
                         offset = (UInt16)offset - ((UInt16)PC + 2);
-                        if (index.offset == EXT || IsUndefLabel || (index.offset != 0x8 && (offset > 127 || offset < -128)))
+                        if (index.offset != 0x8 && (index.offset == EXT || IsUndefLabel || offset > 127 || offset < -128))
                         { offset -= 1; IsUndefLabel = true; }
                     }
                     // 5-bit form only without indirect, a known value and no size forcing.

@@ -412,7 +412,7 @@ namespace AsmLibrary
 			int cntProc = 0;
 
 			// 使われていないプロシージャなら処理中断
-			if (!Label.Equals("") && !ProcList.Contains(GetLocalLabel(Label)))
+			if (RemoveUnused && !Label.Equals("") && !ProcList.Contains(GetLocalLabel(Label)))
 			{
 				// 続く行を全て飛ばす
 				for (line = line + 1; line < asmText.Length; line++)

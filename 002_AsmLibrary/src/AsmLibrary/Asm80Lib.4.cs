@@ -586,7 +586,7 @@ namespace AsmLibrary
             // The displacement is counted from the end of the two-byte JR/JP-relative form, so a
             // target at beforePC+2 gives 0. On pass 1 forward labels are unresolved, so the short
             // form is assumed and only checked from pass 2.
-            int offset = val.Value - beforePC - 2;
+            int offset = (short)(val.Value - beforePC - 2);
             if (Pass > 1)
             {
                 if (offset > 0x7f || offset < -0x80)
@@ -815,8 +815,9 @@ namespace AsmLibrary
             }
             // The displacement is relative to the address after the two-byte instruction. For
             // example, beforePC 0x100 and target 0x0F0 give 0xF0-0x100-2 = -18, which is emitted
-            // as 0xEE.
-            val.Value = val.Value - beforePC - 2;
+            // as 0xEE. The difference is wrapped to 16 bits, as Calc gives labels at 8000H and
+            // above as negative shorts.
+            val.Value = (short)(val.Value - beforePC - 2);
             if (Pass > 1)
             {
                 if (val.Value > 0x7f || val.Value < -0x80)

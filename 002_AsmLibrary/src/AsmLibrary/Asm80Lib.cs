@@ -180,8 +180,8 @@ namespace AsmLibrary
             {
                 var path = Path.GetDirectoryName(fname);
                 // The source's directory is appended to the search path once, compared
-                // case-insensitively, so included files next to it are found.
-                if (!LibPath.ToUpper().Contains(path.ToUpper())) LibPath += ";" + path;
+                // case-insensitively entry by entry, so included files next to it are found.
+                if (!LibPath.ToUpper().Split(';').Any(s => s.Trim().Equals(path.ToUpper()))) LibPath += ";" + path;
             }
 
             CodeTable = new TABLE<string, int>(false);
@@ -277,9 +277,12 @@ namespace AsmLibrary
 
                 // When remove is set, lines are rebuilt from label, opcode and operand, dropping
                 // comments and blank lines.
-                if (IsOpcode("LIB") || IsOpcode("USE") || (Opcode.ToUpper().Equals("INCLUDE")))
+                if (IsOpcode("LIB") || IsOpcode("USE") || (Opcode.ToUpper().Equals("INCLUDE")) || IsOpcode("MACLIB"))
                 {
-                    var libsource = _GetIncludedSource(Operand.ToString(), path, remove, kanji, nest);
+                    // MACLIB takes a default .lib extension, as in assembly.
+                    var name = Operand.ToString().Trim('"', '\'');
+                    if (Path.GetExtension(name).Equals("") && IsOpcode("MACLIB")) name += ".lib";
+                    var libsource = _GetIncludedSource(name, path, remove, kanji, nest);
                     list.AddRange(libsource);
                 }
                 else if (remove)
@@ -316,9 +319,11 @@ namespace AsmLibrary
                 foreach (var text in asmText)
                 {
                     LineAnalysis(text);
-                    if (IsOpcode("INCLUDE") || IsOpcode("LIB") || IsOpcode("USE"))
+                    if (IsOpcode("INCLUDE") || IsOpcode("LIB") || IsOpcode("USE") || IsOpcode("MACLIB"))
                     {
-                        var name = FileUtility.GetFilePath(Operand.ToString(), LibPath).ToUpper();
+                        var name = Operand.ToString().Trim('"', '\'');
+                        if (Path.GetExtension(name).Equals("") && IsOpcode("MACLIB")) name += ".lib";
+                        name = FileUtility.GetFilePath(name, LibPath).ToUpper();
                         // Files already visited are skipped, so mutual includes stop; any read
                         // error ends the walk silently with the names found so far.
                         if(!fnames.Contains(name)) GetFileNames(name, ref fnames);

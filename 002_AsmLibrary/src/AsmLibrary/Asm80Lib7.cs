@@ -705,13 +705,13 @@ namespace AsmLibrary
 				{
 					if (array[i].Value.Segment == Segment.Cseg || array[i].Value.Segment == Segment.Dseg)
 					{
-						// Relocatable words are stored low byte first, so the low byte gets the
-						// low half of Start and the index is stepped to the high byte. The
-						// addition is per byte with no carry from low into high; e.g. 0x00F0 plus
-						// a start of 0x0020 gives 0xF0+0x20 = 0x10 in the low byte and the high
-						// byte unchanged.
-						rObj.Code[array[i++].Key].Code += (byte)(rObj.Start & 0xff);
-						rObj.Code[array[i].Key].Code += (byte)(rObj.Start / 0x100);
+						// Relocatable words are stored low byte first; Start is added to the
+						// whole word, so the carry from the low byte reaches the high byte,
+						// e.g. 0x00F0 plus a start of 0x0020 gives 0x0110. The index is
+						// stepped to the high byte.
+						int w = rObj.Code[array[i + 1].Key].Code * 256 + rObj.Code[array[i].Key].Code + rObj.Start;
+						rObj.Code[array[i++].Key].Code = (byte)(w & 0xff);
+						rObj.Code[array[i].Key].Code = (byte)(w / 0x100);
 					}
 				}
 				foreach (KeyValuePair<int, Binary> e in rObj.Code)
