@@ -195,20 +195,13 @@ namespace DasmLibrary
 							continue;
 						}
 
-						// A single byte, or a run that was already FCB, is shown as FCB bytes;
-						// longer runs are shown as a byte count with RMB.
-						opcode = opcode.Equals("FCB") || bytes == 1 ? "FCB" : "RMB";
-						if (opcode.Equals("FCB"))
+						// The bytes read so far are shown as FCB bytes, however many there
+						// are, so the listing assembles back to the same binary.
+						opcode = "FCB";
+						operand = "$" + Hex2(Get1B(pc));
+						for (int i = 1; i < bytes; i++)
 						{
-							operand = "$" + Hex2(Get1B(pc));
-							for (int i = 1; i < bytes; i++)
-							{
-								operand += ",$" + Hex2(Get1B(pc + i));
-							}
-						}
-						else
-						{
-							operand = bytes.ToString();
+							operand += ",$" + Hex2(Get1B(pc + i));
 						}
 					}
 					AddList();
@@ -866,7 +859,8 @@ namespace DasmLibrary
 				}
 				else
 				{
-					opcode = (opcode.Equals("FCB") || bytes == 1) ? "FCB" : "RMB";
+					// Only a zero run (RMB) stays RMB; cut-off code or data keeps its bytes.
+					opcode = (opcode.Equals("RMB") && bytes > 1) ? "RMB" : "FCB";
 					if (opcode.Equals("FCB"))
 					{
 						operand = "$" + Hex2(Get1B(pc));
@@ -1058,14 +1052,15 @@ namespace DasmLibrary
 					bytes = i;
 					operand = Common.Encode.Bin2Str(Binary, pc - start, i, Common.Encode.Encoding.SJIS);
 
-					// FCSか?
+					// FCSか? (the last byte is tested, not its decoded character, and only the
+					// bytes before it are decoded: Mono reads a lone lead byte as two characters)
 					if (DasmLib.GetCharBytes(new byte[] { Binary[(pc - start) + i - 2], Binary[(pc - start) + i - 1] }, 0) != 2)
 					{
-						if (operand[operand.Length - 1] >= 128)
+						if (Binary[(pc - start) + i - 1] >= 128)
 						{
 							opcode = "FCS";
 							string end = Common.Encode.Bin2Str(new byte[] { (byte)(Binary[(pc - start) + i - 1] & 0x7f) }, Common.Encode.Encoding.SJIS);
-							operand = operand.Substring(0, (operand.Length - 1)) + end;
+							operand = Common.Encode.Bin2Str(Binary, pc - start, i - 1, Common.Encode.Encoding.SJIS) + end;
 						}
 					}
 

@@ -146,16 +146,14 @@ namespace DasmLibrary
                         if (opcode.Equals("DBS")) { DB(); continue; }
                         else
                         {
-                            opcode = (bytes == 1) ? "DB" : "DS";
-                            if (opcode.Equals("DB"))
+                            // The bytes read so far are listed as DB, however many there are, so
+                            // the listing assembles back to the same binary.
+                            opcode = "DB";
+                            operand = IntelHex2(Get1B(pc));
+                            for (int i = 1; i < bytes; i++)
                             {
-                                operand = IntelHex2(Get1B(pc));
-                                for (int i = 1; i < bytes; i++)
-                                {
-                                    operand += "," + IntelHex2(Get1B(pc + i));
-                                }
+                                operand += "," + IntelHex2(Get1B(pc + i));
                             }
-                            else operand = bytes.ToString();
                         }
                     }
                     AddList();
@@ -982,9 +980,9 @@ namespace DasmLibrary
                     if (opcode.Equals("DBS")) { DB(); return false; }
                     else
                     {
-                        // A byte count of 1, or data that is already DB, stays DB with hex values;
-                        // longer runs are shown only as a DS count.
-                        opcode = (opcode.Equals("DB") || bytes == 1) ? "DB" : "DS";
+                        // Only a zero run (DS) of more than one byte stays a DS count; cut-off
+                        // code or data is listed as DB with hex values.
+                        opcode = (opcode.Equals("DS") && bytes > 1) ? "DS" : "DB";
                         if (opcode.Equals("DB"))
                         {
                             operand = IntelHex2(Get1B(pc));

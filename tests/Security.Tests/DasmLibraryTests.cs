@@ -74,6 +74,18 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void FcsEndingInALeadByteIsListedAsFcs()
+        {
+            // 'i' | 80H and 'o' | 80H are Shift JIS lead bytes; Mono decodes a lone one as two characters.
+            Assert.Contains("L000D FCS /Hi/",
+                Run(DasmLib.BinType.OS9, "87 CD 00 16 00 0D 11 81 3E 00 0F 01 00 48 E9 5F 10 3F 06 B9 8C 62", 0));
+            label.Clear();
+            work.Clear();
+            work[0x100] = new DasmLib.Work((int)DasmLib.DataType.String, 5);
+            Assert.Contains("L0100 FCS /Hello/", Run(DasmLib.BinType.M6809, "48 65 6C 6C EF 39", 0x100));
+        }
+
+        [Fact]
         public void Disassembles8080AndZ80FromSameBytes()
         {
             Assert.Equal(new[] { "ORG 0100H", "L0100 MVI A,41H", "JMP L0100", "RET", "END L0100" },
@@ -173,6 +185,17 @@ namespace Security.Tests
             Assert.Equal(new[] { "ORG $0100", "L0100 NOP", "FCB $BD", "END L0100" }, Run(DasmLib.BinType.M6809, "12 BD", 0x100));
             Assert.Equal(new[] { "ORG 0100H", "L0100 NOP", "DB 0C3H", "END L0100" }, Run(DasmLib.BinType.I8080A, "00 C3", 0x100));
             Assert.Equal(new[] { "ORG 0100H", "L0100 NOP", "DB 0C3H", "END L0100" }, Run(DasmLib.BinType.Z80A, "00 C3", 0x100));
+            // Two or more bytes are listed as bytes too (RMB/DS would reserve zeros), at the end or before an entry label.
+            Assert.Equal(new[] { "ORG $1000", "L1000 NOP", "FCB $BD,$10", "END L1000" }, Run(DasmLib.BinType.M6809, "12 BD 10", 0x1000));
+            Assert.Equal(new[] { "ORG 0100H", "L0100 NOP", "DB 0C3H,00H", "END L0100" }, Run(DasmLib.BinType.I8080A, "00 C3 00", 0x100));
+            label[0x1003] = new DasmLib.Label("E", true, false);
+            Assert.Equal(new[] { "ORG $1000", "L1000 NOP", "FCB $8E,$10", "E RTS", "END L1000" },
+                Run(DasmLib.BinType.M6809, "12 8E 10 39", 0x1000));
+            label.Clear();
+            label[0x103] = new DasmLib.Label("E", true, false);
+            Assert.Equal(new[] { "ORG 0100H", "L0100 NOP", "DB 01H,00H", "E RET", "END L0100" },
+                Run(DasmLib.BinType.I8080A, "00 01 00 C9", 0x100));
+            label.Clear();
             // An instruction never runs over the entry point.
             Assert.Equal(new[] { "ORG $1000", "FCB $86", "L1001 COMA", "END L1001" }, Run(DasmLib.BinType.M6809, "86 43", 0x1000, 0x1001));
             dasm.IsUndef = true;
