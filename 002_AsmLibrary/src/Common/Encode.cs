@@ -13,7 +13,7 @@ namespace Common
         public enum Encoding
         {
             UNKNOWN  = 0,
-            Default  = 0,     //システム既定
+            Default  = 0,     //UNKNOWNと同値: FileUtilityはSJIS(CP932)として読み書きする
             SJIS     = 932, //CP932
             UTF16    = 1200,
             UTF16BE  = 1201,
