@@ -79,7 +79,14 @@ namespace WeifenLuo.WinFormsUI.Docking
         {
             public Caption(DockPane pane) : base(pane) { SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint, true); }
             protected override int MeasureHeight() { return Font.Height + 6; }
-            protected override void OnRefreshChanges() { Invalidate(); }
+            protected override void OnRefreshChanges()
+            {
+                Invalidate();
+                // Mono has no focus hook: the panel's active document (and ActiveDocumentChanged) is
+                // refreshed here, whenever the pane's active tab changes.
+                DockPane.DockPanel.SuspendLayout(true);
+                DockPane.DockPanel.ResumeLayout(false, true);
+            }
             private Rectangle CloseMark { get { return new Rectangle(Width - Height, 0, Height, Height); } }
             protected override void OnPaint(PaintEventArgs e)
             {
@@ -108,7 +115,14 @@ namespace WeifenLuo.WinFormsUI.Docking
             // A single tool window needs no strip: its caption names it.
             protected override int MeasureHeight() { return Appearance == DockPane.AppearanceStyle.ToolWindow && Tabs.Count <= 1 ? 0 : Font.Height + 8; }
             protected override void EnsureTabVisible(IDockContent content) { Invalidate(); }
-            protected override void OnRefreshChanges() { Invalidate(); }
+            protected override void OnRefreshChanges()
+            {
+                Invalidate();
+                // Mono has no focus hook: the panel's active document (and ActiveDocumentChanged) is
+                // refreshed here, whenever the pane's active tab changes.
+                DockPane.DockPanel.SuspendLayout(true);
+                DockPane.DockPanel.ResumeLayout(false, true);
+            }
 
             protected override Rectangle GetTabBounds(Tab tab)
             {

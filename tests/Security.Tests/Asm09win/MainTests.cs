@@ -213,6 +213,24 @@ namespace Security.Tests
             });
         }
 
+        // A click on a document tab makes it the pane's active content (as DockPaneStripBase does),
+        // and so the current tab of the project.
+        [Fact]
+        public void ClickingATabMakesItCurrent()
+        {
+            var a = Write("click_a.asm", Good);
+            var b = Write("click_b.asm", "        NOP");
+            OnMain(m =>
+            {
+                Call(m, "OpenSource", a, false);
+                Call(m, "OpenSource", b, true);
+                m.Tabs[a].Pane.ActiveContent = m.Tabs[a];
+                Assert.Equal(a, m.Tabs.CurrentTab);
+                Assert.Equal(a, Tree(m).Tree.SelectedNode.Name);
+                Assert.EndsWith("click_a.asm", m.Text);
+            });
+        }
+
         [Fact]
         public void EditMenuFollowsTheEditor()
         {
