@@ -84,7 +84,7 @@ namespace Asm09win
             int adr = 0;
 
             // After a hit, a forward search steps past the text just matched or just inserted so
-            // the same spot is not found again; a backward search starts at the hit itself.
+            // the same spot is not found again; a backward search starts just before the hit.
             if (Found && _forward)
             {
                 if (IsFind)
@@ -100,7 +100,7 @@ namespace Asm09win
             if (_forward)
                 adr = text.IndexOf(FindString, FindStartIndex, IsCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
             else
-                adr = text.LastIndexOf(FindString, FindStartIndex, IsCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
+                adr = (Found && FindStartIndex == 0) ? -1 : text.LastIndexOf(FindString, Found ? FindStartIndex - 1 : FindStartIndex, IsCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
             if (adr != -1)
             {
                 _textBox.SelectedIndex = new Common.Position(adr, adr + findLength);
