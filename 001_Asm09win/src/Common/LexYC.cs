@@ -102,6 +102,7 @@ namespace Common
                             ci += 2;
                             if (cmt-- <= 0)
                                 break;
+                            continue;
                         }
                         code.CharColor[ci++] = COLOR.Comment;
                     }
