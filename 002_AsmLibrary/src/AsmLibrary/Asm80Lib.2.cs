@@ -265,6 +265,7 @@ namespace AsmLibrary {
 						this.SetDirectiveList( );
 						this.SetZ80List( );
 						this.LineAnalysis( txt );
+						this.operand = this.Operand.ToString( );
 						this.SetDirectiveList( );
 						this.Set8080List( );
 						break;
