@@ -781,9 +781,9 @@ namespace AsmLibrary
 			param = "";
 			if (paramstack.Count <= 0) return false;
 			TABLE<string, string>[] p = paramstack.ToArray();
-			// Stack.ToArray puts the innermost table first, so this backward scan prefers the
-			// outermost macro's parameter when a name is shadowed.
-			for (int i = p.Length - 1; i >= 0; i--)
+			// Stack.ToArray puts the innermost table first, so this forward scan prefers the
+			// innermost macro's parameter when a name is shadowed.
+			for (int i = 0; i < p.Length; i++)
 			{
 				if (p[i].ContainsKey(text))
 				{
