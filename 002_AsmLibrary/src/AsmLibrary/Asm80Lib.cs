@@ -795,7 +795,7 @@ namespace AsmLibrary
                     // An external plus a constant keeps the external's value and accumulates the
                     // constant in Offset, so the linker can add it after resolving the symbol.
                     if(val1.Segment==Segment.Extrn) val1.Offset += val2.Value;
-                    else if (val2.Segment == Segment.Extrn) { val1.Value = val2.Value; val1.Offset = val1.Value + val2.Offset; }
+                    else if (val2.Segment == Segment.Extrn) { val1.Offset = val1.Value + val2.Offset; val1.Value = val2.Value; }
                     else val1.Value += val2.Value;
 
                     // The result takes whichever side is not absolute; adding two relocatable
