@@ -38,7 +38,7 @@ namespace Common
         }
         public static byte[] Str2Bin(string s, Encoding encode)
         {
-            return System.Text.Encoding.GetEncoding((int)encode).GetBytes(s); //.NET framework 以降
+            return System.Text.Encoding.GetEncoding(encode == Encoding.UTF8BOM ? (int)Encoding.UTF8 : (int)encode).GetBytes(s); //.NET framework 以降
         }
         public static string Bin2Str(byte[] bin, int start, int length, Encoding encode)
         {
@@ -48,7 +48,7 @@ namespace Common
                 throw new IndexOutOfRangeException();
             byte[] b = new byte[length];
             Buffer.BlockCopy(bin, start, b, 0, length);
-            return System.Text.Encoding.GetEncoding((int)encode).GetString(b); //.NET framework 以降
+            return System.Text.Encoding.GetEncoding(encode == Encoding.UTF8BOM ? (int)Encoding.UTF8 : (int)encode).GetString(b); //.NET framework 以降
         }
         public static string Bin2Str(byte[] bin, Encoding encode)
         {
@@ -56,7 +56,7 @@ namespace Common
         }
         public static int GetByteCount(string s, Encoding encode)
         {
-            return System.Text.Encoding.GetEncoding((int)encode).GetByteCount(s);
+            return System.Text.Encoding.GetEncoding(encode == Encoding.UTF8BOM ? (int)Encoding.UTF8 : (int)encode).GetByteCount(s);
         }
         public static Encoding DetectEncoding(byte[] bin)
         {
@@ -87,6 +87,9 @@ namespace Common
                 bool isUTF8 = IsUTF8(bin, ref utf8, ref utf8bom);
                 bool isSJIS = IsSJIS(bin, ref sjis);
                 bool isEUC  = IsEUC(bin, ref euc);
+                if (!isUTF8) utf8 = -1;
+                if (!isSJIS) sjis = -1;
+                if (!isEUC) euc = -1;
                 if (isUTF8 || isSJIS || isEUC)
                 {
                     // Only a strict winner is returned. A tie, including all counts equal to zero,
@@ -316,7 +319,7 @@ namespace Common
                 {
                     // Each table entry is a single character, so this replaces that character in
                     // place. One full pass is made per entry.
-                    if (s.Substring(i).StartsWith(item.Key))
+                    if (s.Substring(i).StartsWith(item.Key, StringComparison.Ordinal))
                         sb.Append(item.Value);
                     else
                         sb.Append(s[i]);
