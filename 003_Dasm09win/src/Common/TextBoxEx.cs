@@ -95,6 +95,7 @@ namespace Common {
         public TextBoxEx()
         {
             InitializeComponent();
+            GetCharSize();
             // Reading Handle here creates the window, so the control's own word-break procedure
             // can be captured now and put back later by setWordWrap.
             wordWrapProc = SendMessageW(this.Handle, EM_GETWORDBREAKPROC, IntPtr.Zero, IntPtr.Zero);
@@ -524,6 +525,8 @@ namespace Common {
             // For "ab\r\ncd", line 1 starts at 4, l2 becomes 7, and the length is 7 - 4 - 1 = 2.
             if (l2 < 0)
                 l2 = this.Text.Length + 1;
+            else if (l2 >= 2 && this.Text.Substring(l2 - 2, 2) == "\r\n")
+                l2 -= 1;
             return l2 - l1 - 1;
         }
         public new string Text {
@@ -584,7 +587,7 @@ namespace Common {
 
             // Only characters 32 to 128 are inserted; control keys such as Back and Return are
             // handled in OnKeyDown instead.
-            if (key < 32 || key > 128)
+            if (key < 32 || key > 128 || ReadOnly)
                 return;
 
             string s = e.KeyChar.ToString ();
