@@ -557,7 +557,12 @@ namespace Dasm09win {
             this.label = label;
             TokenList list = LineAnalysis(exp, le);
 
-            return Calc(ref list);
+            double res = Calc(ref list);
+            if (!list.IsToken(Type.Null)) {
+                throw new Exception("演算式が不正です。");
+            }
+
+            return res;
         }
 
         //解析部
@@ -615,8 +620,8 @@ namespace Dasm09win {
                 }
                 #endregion
                 #region 二進数
-                if ((m = Regex.Match(text.Substring(pos), @"^%[01]+")).Success ||
-                    (m = Regex.Match(text.Substring(pos), @"^[01]+b")).Success) {
+                if ((!IsOperand(list) && (m = Regex.Match(text.Substring(pos), @"^%[01]+")).Success) ||
+                    (m = Regex.Match(text.Substring(pos), @"^[01]+b(?![0-9a-fA-F]*[hH])")).Success) {
                     string s = m.Value;
                     pos += s.Length;
 
@@ -729,6 +734,16 @@ namespace Dasm09win {
             }
 
             return list;
+        }
+
+        private static bool IsOperand(TokenList list) {
+            for (int i = list.Count() - 1; i >= 0; i--) {
+                if (list[i].Type != Type.Blank) {
+                    return list[i].Type == Type.Val || list[i].Type == Type.Char || list[i].Type == Type.RParen;
+                }
+            }
+
+            return false;
         }
 
         /// <summary>
