@@ -48,7 +48,7 @@ namespace Dasm09win {
 
 				// A fractional result ignores width and sign: hex shows the raw 64-bit double,
 				// e.g. 0.5 gives 3FE0000000000000, and binary is left blank.
-				if(w != (int)w) {
+				if(w != (long)w) {
 					txtDec.Text = w.ToString("F" + numDecPoint.Value.ToString());
 					txtHex.Text = ((ulong)BitConverter.ToInt64(BitConverter.GetBytes(w), 0)).ToString("X16");
 					txtBin.Text = "";
@@ -69,9 +69,9 @@ namespace Dasm09win {
 					txtBin.Text = Convert.ToString((Int16)w, 2).PadLeft(16).Replace(' ', '0');
 				}
 				if(rdb32bit.Checked) {
-					txtDec.Text = ckbUnSigned.Checked ? ((UInt32)w).ToString() : ((Int32)w).ToString();
-					txtHex.Text = ckbLE.Checked ? GetLE((Int32)w, 32) : ((Int32)w).ToString("X8");
-					txtBin.Text = Convert.ToString((Int32)w, 2).PadLeft(32).Replace(' ', '0');
+					txtDec.Text = ckbUnSigned.Checked ? ((UInt32)(long)w).ToString() : ((Int32)(long)w).ToString();
+					txtHex.Text = ckbLE.Checked ? GetLE((Int32)(long)w, 32) : ((Int32)(long)w).ToString("X8");
+					txtBin.Text = Convert.ToString((Int32)(long)w, 2).PadLeft(32).Replace(' ', '0');
 				}
 			} catch(Exception ex) {
 				// Any failure shows its message in the decimal box and clears the other two.
