@@ -909,7 +909,7 @@ namespace DasmLibrary
 									code += "   ";
 								}
 							}
-							label = (labelTable.ContainsKey(pc + i) && bytes > 0) ? labelTable[pc + i].Name : "";
+							label = (labelTable.ContainsKey(pc + i) && bytes > 0 && !(IsLabel && isOs9 && directLabel.Contains(pc + i))) ? labelTable[pc + i].Name : "";
 							comment = AddComment(pc + i);
 							AddText(pc + i, code, label, (i == 0 ? opcode : ""), (i == 0 ? operand : ""), comment, i2);
 						}
@@ -938,7 +938,7 @@ namespace DasmLibrary
 								code += "     ";
 							}
 						}
-						label = (labelTable.ContainsKey(pc + i) && bytes > 0) ? labelTable[pc + i].Name : "";
+						label = (labelTable.ContainsKey(pc + i) && bytes > 0 && !(IsLabel && isOs9 && directLabel.Contains(pc + i))) ? labelTable[pc + i].Name : "";
 						comment = AddComment(pc + i);
 						AddText(pc + i, code, label, (i == 0 ? opcode : ""), (i == 0 ? operand : ""), comment, i2);
 					}
@@ -997,7 +997,7 @@ namespace DasmLibrary
 			}
 
 			// テキストリストに追加
-			label = labelTable.ContainsKey(pc) && bytes > 0 ? labelTable[pc].Name : "";
+			label = labelTable.ContainsKey(pc) && bytes > 0 && !(IsLabel && isOs9 && directLabel.Contains(pc)) ? labelTable[pc].Name : "";
 			comment = bytes > 0 ? AddComment(pc) : "";
 			AddText(pc, code, label, opcode, operand, comment, bytes);
 
@@ -1065,7 +1065,7 @@ namespace DasmLibrary
 					}
 
 					// 区切り文字を選択
-					string quo = !operand.StartsWith(("/")) && !operand.EndsWith(("/")) ? "/" : "'";
+					string quo = !operand.Contains("/") ? "/" : "'";
 					operand = quo + operand + quo;
 					operand = COLOR.xSTR + operand + COLOR.xBAC;
 
@@ -1515,6 +1515,7 @@ namespace DasmLibrary
 				codeTable.Add(0x10a9, new Mnemonic("ADCD", Addressing.Index, 3));
 				codeTable.Add(0x10b9, new Mnemonic("ADCD", Addressing.Extend, 4));
 				codeTable.Add(0x1031, new Mnemonic("ADCR", Addressing.Registers, 3));
+				codeTable.Add(0x1030, new Mnemonic("ADDR", Addressing.Registers, 3));
 				codeTable.Add(0x118b, new Mnemonic("ADDE", Addressing.Immediate, 3));
 				codeTable.Add(0x119b, new Mnemonic("ADDE", Addressing.Direct, 3));
 				codeTable.Add(0x11ab, new Mnemonic("ADDE", Addressing.Index, 3));
