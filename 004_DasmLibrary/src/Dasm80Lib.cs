@@ -480,8 +480,8 @@ namespace DasmLibrary
                 codeTable.Add(0x03 + (i << 4), new Mnemonic("INC", GetReg(s[i]), 1, 1));
                 codeTable.Add(0x0B + (i << 4), new Mnemonic("DEC", GetReg(s[i]), 1, 1));
                 codeTable.Add(0xED4A + (i << 4), new Mnemonic("ADC", GetReg("HL") + "," + GetReg(s[i]), 1, 2));
-                codeTable.Add(0xDD09 + (i << 4), new Mnemonic("ADD", GetReg("IX") + "," + GetReg(s[i]), 1, 2));
-                codeTable.Add(0xFD09 + (i << 4), new Mnemonic("ADD", GetReg("IY") + "," + GetReg(s[i]), 1, 2));
+                codeTable.Add(0xDD09 + (i << 4), new Mnemonic("ADD", GetReg("IX") + "," + GetReg(i == 2 ? "IX" : s[i]), 1, 2));
+                codeTable.Add(0xFD09 + (i << 4), new Mnemonic("ADD", GetReg("IY") + "," + GetReg(i == 2 ? "IY" : s[i]), 1, 2));
                 codeTable.Add(0xED42 + (i << 4), new Mnemonic("SBC", GetReg("HL") + "," + GetReg(s[i]), 1, 2));
             }
             codeTable.Add(0xDD23, new Mnemonic("INC", GetReg("IX"), 1, 2));
