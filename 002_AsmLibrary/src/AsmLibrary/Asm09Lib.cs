@@ -1937,14 +1937,14 @@ namespace AsmLibrary
 
         /// <summary>
         /// Searches every active parameter table, so names from enclosing expansions can also be
-        /// used.
+        /// used. Stack.ToArray puts the innermost table first, so its names win when shadowed.
         /// </summary>
         private bool TryGetMacroParam(string text, out string param)
         {
             param = "";
             if (paramstack.Count <= 0) return false;
             var list = paramstack.ToArray();
-            for (int i = list.Length - 1; i >= 0; i--)
+            for (int i = 0; i < list.Length; i++)
             {
                 if (list[i].ContainsKey(text))
                 {
