@@ -114,6 +114,8 @@ namespace Security.Tests
             var text = string.Join("|", z.Select(s => string.Join(" ", s.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))));
             foreach (var s in new[] { "LD A,12H", "LD A,(BC)", "PUSH AF", "JP NZ,START", "RST 38H" }) Assert.Contains(s, text);
             Assert.Equal(Asm(new Asm80Lib(false), string.Join("|", src)), Asm(new Asm80Lib(), string.Join("|", z)));
+            // A Z80 line that the 8080 analysis splits elsewhere keeps its own operand.
+            Assert.Equal("LOOP DJNZ LOOP", string.Join(" ", new Asm80Lib().Convert80toZ(L("LOOP DJNZ LOOP"))[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
         }
 
         static byte[] Rel(string src)
@@ -135,6 +137,13 @@ namespace Security.Tests
             Assert.Equal(0, l.Link(out var bin, 0x4000));
             Assert.Equal(H("21 09 40 CD 0B 40 C3 00 40 41 00 7E C9"), bin);
             Assert.Equal(new[] { 0x4000, 0x400D }, new[] { l.StartAddr, l.EndAddr });
+
+            // A constant on the left of an external is kept.
+            l.ClearLink();
+            l.AddLink(Rel(" CSEG| EXTRN SUB1| LD HL,3+SUB1"));
+            l.AddLink(m2);
+            Assert.Equal(0, l.Link(out bin, 0x4000));
+            Assert.Equal(H("21 06 40 7E C9"), bin);
 
             l.ClearLink();
             l.AddLink(m1);
@@ -247,6 +256,9 @@ namespace Security.Tests
         public void ExpandsMacrosAndStructures()
         {
             Assert.Equal(H("8B 03"), Asm(new Asm09Lib(), "ADDIT MACRO N| ADDA #&N| ENDM| ADDIT 3"));
+            // A macro called from another takes its own argument for a shared parameter name.
+            Assert.Equal(H("8B 02"), Asm(new Asm09Lib(), "INNER MACRO N| ADDA #&N| ENDM|OUTER MACRO N| INNER 2| ENDM| OUTER 1"));
+            Assert.Equal(H("02"), Asm(new Asm80Lib(), "INNER MACRO N| DB N| ENDM|OUTER MACRO N| INNER 2| ENDM| OUTER 1"));
             Assert.Equal(H("81 05 26 01 5F"), Asm(new Asm09Lib(), " $IF A=5| CLRB| $ENDIF"));
             // A 16-bit register pushed for the comparison is popped whole (,S++), D as well as X.
             Assert.Equal(H("34 06 AC E1 26 01 5F"), Asm(new Asm09Lib(), " $IF X=D| CLRB| $ENDIF"));
@@ -270,6 +282,8 @@ namespace Security.Tests
             var file = Path.Combine(dir, "sj.asm");
             FileUtility.WriteText(file, new[] { " FCC /あ/ * 漢字" }, Encode.Encoding.SJIS);
             Assert.Equal(H("20 46 43 43 20 2F 82 A0 2F"), File.ReadAllBytes(file).Take(9));
+            // Half-width katakana in Shift JIS, which EUC-JP reads only in part.
+            Assert.Equal(Encode.Encoding.SJIS, Encode.DetectEncoding(H("B1 B2 B3")));
             var text = FileUtility.ReadTextEncode(file, out var enc);
             Assert.Equal(Encode.Encoding.SJIS, enc);
             Assert.Equal(H("82 A0"), Asm(new Asm09Lib(), text[0]));

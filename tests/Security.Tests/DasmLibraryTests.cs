@@ -58,6 +58,7 @@ namespace Security.Tests
             dasm.Is6309 = true;
             Assert.Equal(new[] { "ORG $2000", "L2000 LDQ #$01020304", "TFM X+,Y+", "RTS", "END L2000" },
                 Run(DasmLib.BinType.M6809, "CD 01 02 03 04 11 38 12 39", 0x2000));
+            Assert.Equal(new[] { "ORG $2000", "L2000 ADDR X,Y", "RTS", "END L2000" }, Run(DasmLib.BinType.M6809, "10 30 12 39", 0x2000));
             dasm.Is6309 = false;
             Assert.Equal(new[] { "ORG $2000", "L0004 EQU $0004", "L2000 FCB $CD", "FCB $01", "FCB $02", "COM <L0004",
                     "FCB $11", "FCB $38", "NOP", "RTS", "END L2000" },
@@ -71,6 +72,12 @@ namespace Security.Tests
                     "L000F OS9 $06", "RTS", "EMOD", "END L000F" },
                 Run(DasmLib.BinType.OS9, "87 CD 00 16 00 0D 11 81 00 00 0F 01 00 41 C2 10 3F 06 39 AA BB CC", 0));
             Assert.Equal(((int)DasmLib.DataType.String, 2), (work[0x0D].Type, work[0x0D].Bytes));
+            // A direct-page label at a code address is defined once, by its EQU.
+            label.Clear();
+            work.Clear();
+            Assert.Equal(new[] { "ORG $0000", "L000F EQU $000F", "MOD $0018,L000D,$11,$81,L000F,256", "RMB 256", "L000D FCS /AB/",
+                    "OS9 $06", "LDA <L000F", "RTS", "EMOD", "END L000F" },
+                Run(DasmLib.BinType.OS9, "87 CD 00 18 00 0D 11 81 00 00 0F 01 00 41 C2 10 3F 06 96 0F 39 AA BB CC", 0));
         }
 
         [Fact]
@@ -103,6 +110,7 @@ namespace Security.Tests
             // IN r,(C) / OUT (C),r take no operand bytes; RETI/RETN are whole mnemonics.
             Assert.Equal(new[] { "ORG 0100H", "L0100 IN A,(C)", "RET", "RETI", "RETN", "OUT (C),A", "END L0100" },
                 Run(DasmLib.BinType.Z80A, "ED 78 C9 ED 4D ED 45 ED 79", 0x100));
+            Assert.Equal(new[] { "ORG 0100H", "L0100 ADD IX,IX", "ADD IY,IY", "END L0100" }, Run(DasmLib.BinType.Z80A, "DD 29 FD 29", 0x100));
         }
 
         [Fact]
@@ -133,6 +141,9 @@ namespace Security.Tests
                     "RTS", "END L0100" },
                 Run(DasmLib.BinType.M6809, "01 02 03 04 00 00 48 45 4C 4C 4F 0D 41 C2 39", 0x100));
             work.Remove(0x10C);
+            work[0x200] = new DasmLib.Work((int)DasmLib.DataType.String, 4);
+            Assert.Contains("L0200 FCC 'A/BC'", Run(DasmLib.BinType.M6809, "41 2F 42 43 39", 0x200));
+            work.Remove(0x200);
             Assert.Equal(new[] { "ORG 0100H", "L0100 DB 01H,02H", "DW 0403H", "DS 2", "DB 'HELLO$'", "RET", "END L0100" },
                 Run(DasmLib.BinType.I8080A, "01 02 03 04 00 00 48 45 4C 4C 4F 24 C9", 0x100));
         }

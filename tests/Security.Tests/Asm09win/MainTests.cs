@@ -563,6 +563,11 @@ namespace Security.Tests
                 Assert.True(m.Tabs[b].IsEdited);
                 // The title marks the current tab once, whichever tabs changed.
                 Assert.EndsWith("find_a.asm (" + Msg("Updated") + ")", m.Text);
+                // Backward, a one-letter search moves on from each hit.
+                Get<ToolStripTextBox>(m, "tlsFindText").Text = "B";
+                Get<ToolStripButton>(m, "tlsAllFiles").Checked = false;
+                m.Tabs.Edit.CurrentIndex = 30;
+                Assert.Equal(new[] { 28, 10 }, Enumerable.Range(0, 2).Select(i => (bool)Call(m, "Find", false, true) ? m.Tabs.Edit.CurrentIndex : -1));
             });
         }
 

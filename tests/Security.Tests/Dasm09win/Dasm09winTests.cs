@@ -359,6 +359,18 @@ namespace Security.Tests
             Get<TextBox>(calc, "txtExp").Text = "NOWHERE+1";
             Click(calc, "btnCalc_Click");
             Assert.Equal(new[] { "定義されていないシンボルが含まれています", "", "" }, Out());
+            // % after a value is the remainder, and a b before h is a hex digit.
+            Get<CheckBox>(calc, "ckbLE").Checked = false;
+            Get<TextBox>(calc, "txtExp").Text = "25%10+10bh";
+            Click(calc, "btnCalc_Click");
+            Assert.Equal("00000110", Out()[1]);
+            Get<TextBox>(calc, "txtExp").Text = "1 2";
+            Click(calc, "btnCalc_Click");
+            Assert.Equal(new[] { "演算式が不正です。", "", "" }, Out());
+            Get<CheckBox>(calc, "ckbUnSigned").Checked = true;
+            Get<TextBox>(calc, "txtExp").Text = "65536*65536-1";
+            Click(calc, "btnCalc_Click");
+            Assert.Equal(new[] { "4294967295", "FFFFFFFF", new string('1', 32) }, Out());
         }
 
         // Job 9: closing saves size, recent files and the colours (Mono would read defaults back as
