@@ -131,7 +131,7 @@ namespace Security.Tests
             }
         }
 
-        // Job 1: S-records, Intel HEX and raw images are told apart by GetBinaryType; the binary
+        // S-records, Intel HEX and raw images are told apart by GetBinaryType; the binary
         // dialog sets kind, start and entry; drag and drop and the recent-file items open files too.
         [Fact]
         public void OpensEachFormatByDetectionDropAndRecentFiles()
@@ -182,7 +182,7 @@ namespace Security.Tests
         // A .rel file: program T, P:0100, MVI A,41H / CALL chain / RET, chain external PRINT, end at P:0100.
         static readonly byte[] Rel = Hex("84 55 25 A0 00 23 E2 0B 36 80 00 32 63 20 60 35 41 49 25 39 52 72 00 02");
 
-        // Job 2: the OS-9, .rel and 8080 kinds from the binary dialog, coloured in the text box; the Z80
+        // The OS-9, .rel and 8080 kinds from the binary dialog, coloured in the text box; the Z80
         // and address switches of the View menu; the settings dialog's OK turns on 6309 and lists again.
         [Fact]
         public void ListsEachKindWithViewSwitchesAndSettings()
@@ -229,7 +229,7 @@ namespace Security.Tests
             Assert.Equal(DialogResult.None, over.DialogResult);
         }
 
-        // Jobs 3 and 5: the listing saved as text; the definition file written, read back and loaded by
+        // The listing saved as text; the definition file written, read back and loaded by
         // itself with IsLoadDef; a work area cleared from the Edit menu; a change asks before the next
         // open, where Cancel keeps the file.
         [Fact]
@@ -273,7 +273,7 @@ namespace Security.Tests
             Assert.True(Get<bool>(main, "IsUpdDef"));
         }
 
-        // Job 6: go to an address inside an instruction lands on its line; top and end.
+        // Go to an address inside an instruction lands on its line; top and end.
         [Fact]
         public void MovesToAddressTopAndEnd()
         {
@@ -289,7 +289,7 @@ namespace Security.Tests
             Assert.Equal(0, Get<RichTextBox>(main, "txtMain").SelectionStart);
         }
 
-        // Job 7: the dump follows the listing, edits and deletes bytes and hands them back, finds bytes,
+        // The dump follows the listing, edits and deletes bytes and hands them back, finds bytes,
         // saves as text (all pages of 257 bytes) and as S-records, links back, and pastes the lower end
         // of an upward selection to the calculator.
         [Fact]
@@ -337,7 +337,7 @@ namespace Security.Tests
             Assert.Equal("$48454C", Get<TextBox>(calc, "txtExp").Text);
         }
 
-        // Job 8: hex, binary, decimal, character and label operands, shown at 8, 16 and 32 bits, and in
+        // Hex, binary, decimal, character and label operands, shown at 8, 16 and 32 bits, and in
         // little-endian order; an unknown label is reported in the decimal box.
         [Fact]
         public void CalculatorTakesEveryOperandAtEachWidth()
@@ -373,7 +373,7 @@ namespace Security.Tests
             Assert.Equal(new[] { "4294967295", "FFFFFFFF", new string('1', 32) }, Out());
         }
 
-        // Job 9: closing saves size, recent files and the colours (Mono would read defaults back as
+        // Closing saves size, recent files and the colours (Mono would read defaults back as
         // Color.Empty); About is the assembler's box, naming the disassembler; /clean removes the folder user.config is kept in.
         [Fact]
         public void ClosingSavesSettingsAboutAndClean()
