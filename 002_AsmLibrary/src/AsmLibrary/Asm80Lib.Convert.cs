@@ -770,7 +770,7 @@ namespace AsmLibrary {
 			// Keys are a mnemonic joined to an operand kind, such as "ADDM" or "INCRP", and are
 			// looked up without case distinction.
 			this.CodeTable = new TABLE<System.String, System.Int32>( false );
-			this.CodeTable.Add( "LDAXB", 未定義命令 );
+			this.CodeTable.Add( "LDAXB", 0x0a );
 			this.CodeTable.Add( "LDAXD", 0x1a );
 			this.CodeTable.Add( "STAXB", 0x02 );
 			this.CodeTable.Add( "STAXD", 0x12 );
@@ -786,11 +786,11 @@ namespace AsmLibrary {
 			this.CodeTable.Add( "POPIX", 0xe1 );
 			this.CodeTable.Add( "RLC", 0x06 );
 			this.CodeTable.Add( "RRC", 0x0e );
-			this.CodeTable.Add( "RL", ラベル不正 );
-			this.CodeTable.Add( "RR", オペランド不正 );
+			this.CodeTable.Add( "RL", 0x16 );
+			this.CodeTable.Add( "RR", 0x1e );
 			this.CodeTable.Add( "SLA", 0x26 );
 			this.CodeTable.Add( "SRA", 0x2e );
-			this.CodeTable.Add( "SRL", 命令不正 );
+			this.CodeTable.Add( "SRL", 0x3e );
 			this.CodeTable.Add( "ADDM", 0x86 );
 			this.CodeTable.Add( "ADCM", 0x8e );
 			this.CodeTable.Add( "ADD", 0x80 );
@@ -836,8 +836,8 @@ namespace AsmLibrary {
 			this.CodeTable.Add( "XORR", 0xa8 );
 			this.CodeTable.Add( "XORN", 0xee );
 			this.CodeTable.Add( "XORHL", 0xae );
-			this.CodeTable.Add( "BIT", 処理不正 );
-			this.CodeTable.Add( "BITHL", ブランチ不正 );
+			this.CodeTable.Add( "BIT", 0x40 );
+			this.CodeTable.Add( "BITHL", 0x46 );
 			this.CodeTable.Add( "SET", 0xc0 );
 			this.CodeTable.Add( "SETHL", 0xc6 );
 			this.CodeTable.Add( "RES", 0x80 );
@@ -869,12 +869,12 @@ namespace AsmLibrary {
 			this.ResvTable.Add( "SP", 6 );
 			this.ResvTable.Add( "PSW", 6 );
 			// ニーモニック
-			this.ResvTable.Add( "MOV", 処理不正 );
+			this.ResvTable.Add( "MOV", 0x40 );
 			this.ResvTable.Add( "MVI", 6 );
-			this.ResvTable.Add( "LDAX", 未定義命令 );
+			this.ResvTable.Add( "LDAX", 0x0a );
 			this.ResvTable.Add( "LDA", 0x3a );
 			this.ResvTable.Add( "STAX", 0x02 );
-			this.ResvTable.Add( "STA", リンク不正 );
+			this.ResvTable.Add( "STA", 0x32 );
 			this.ResvTable.Add( "LXI", 1 );
 			this.ResvTable.Add( "LHLD", 0x2a );
 			this.ResvTable.Add( "SHLD", 0x22 );

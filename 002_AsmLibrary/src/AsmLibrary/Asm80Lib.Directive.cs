@@ -899,8 +899,7 @@ namespace AsmLibrary
                 {
                     if (IsOpcode("DS") || IsOpcode("DEFS"))
                     {
-                        // 未定義命令 is used here as a space count for padding.
-                        text = new string(' ', 未定義命令);
+                        text = new string(' ', 10);
                         // For DS, the listed length is the PC advance since the line began, shown
                         // in hex.
                         addr = string.Format("{0}  {1}{2}{3}", LineNo, COLOR.Addr + ((UInt16)pc).ToString("X4") + COLOR.Fore, text, ((Int16)(PC - pc)).ToString("X4"));

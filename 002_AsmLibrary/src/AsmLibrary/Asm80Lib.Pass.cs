@@ -904,7 +904,7 @@ namespace AsmLibrary
 					if (CntMacro > 0 && asmText[line].Text.Trim().StartsWith(";;")) continue;
 					if (IsLastPass)
 					{
-						string text = LineNo + new string(' ', マクロ不正) + Common.COLOR.Comment + asmText[line].Text.Trim() + Common.COLOR.Fore;
+						string text = LineNo + new string(' ', 24) + Common.COLOR.Comment + asmText[line].Text.Trim() + Common.COLOR.Fore;
 						AsmList.Add(new KeyValuePair<int, string>(asmText[line].SeqNo, text));
 					}
 				}

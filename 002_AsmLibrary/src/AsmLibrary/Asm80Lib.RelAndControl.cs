@@ -307,7 +307,7 @@ namespace AsmLibrary
 		private void SetDataSize()
 		{
 			SetSP();			//<SP>
-			SetBits(4, 未定義命令);		//<PH_EAD>
+			SetBits(4, 10);		//<PH_EAD>
 			// The size is written in absolute form only when Seg is Dseg; otherwise zero is
 			// written. Obj.Count is taken as the byte count.
 			SetAF(Asm80Lib.Segment.Aseg, Seg == Asm80Lib.Segment.Dseg ? GetLE(Obj.Count) : 0);	//<ロケーションカウンタ設定値(2byte)>

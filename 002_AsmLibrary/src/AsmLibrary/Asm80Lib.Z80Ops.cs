@@ -248,7 +248,7 @@ namespace AsmLibrary
       if (str1.Equals("HL") && param.Type == P.RegPair)
       { 		// SBC HL,ss
         Output1Byte(ref bbuf, 0xED);
-        Output1Byte(ref bbuf, 条件命令不正 + (param.Value << 4));
+        Output1Byte(ref bbuf, 0x42 + (param.Value << 4));
         return bbuf;
       }
       if (str1.Equals("A"))
@@ -502,7 +502,7 @@ namespace AsmLibrary
            string.Format(AsmMsg.IncorrectCC, Ope[0].ToString()));
         return bbuf;
       }
-      Output1Byte(ref bbuf, マクロ不正);							// JR
+      Output1Byte(ref bbuf, 0x18);							// JR
       OutputRByte(ref bbuf, Calc(Operand));			// Byteの出力
       return bbuf;
     }
@@ -573,7 +573,7 @@ namespace AsmLibrary
     private Dictionary<int, Binary> RST()
     {
       Dictionary<int, Binary> bbuf = new Dictionary<int, Binary>();
-      int[] value = new int[] { 0, 8, 0x10, マクロ不正, 0x20, レジスタ不正, 0x30, 0x38 };
+      int[] value = new int[] { 0, 8, 0x10, 0x18, 0x20, 0x28, 0x30, 0x38 };
       int n1 = Calc(Operand).Value;
       // The error is recorded but a byte is still emitted, so the instruction keeps its one-byte
       // size.
@@ -602,7 +602,7 @@ namespace AsmLibrary
         {
           case 0:
             Output1Byte(ref bbuf, 0xED);
-            Output1Byte(ref bbuf, ブランチ不正);
+            Output1Byte(ref bbuf, 0x46);
             return bbuf;
           case 1:
             Output1Byte(ref bbuf, 0xED);
@@ -651,7 +651,7 @@ namespace AsmLibrary
       if (param1.Type == P.Reg && param2.Paren && param2.Text.ToUpper().Equals("C"))
       {
         Output1Byte(ref bbuf, 0xED);
-        Output1Byte(ref bbuf, 処理不正 + (param1.Value << 3));	// IN	r,(C)
+        Output1Byte(ref bbuf, 0x40 + (param1.Value << 3));	// IN	r,(C)
         return bbuf;
       }
       // The port form requires the destination text to be exactly "A".
