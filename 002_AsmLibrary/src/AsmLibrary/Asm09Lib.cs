@@ -14,7 +14,7 @@ namespace AsmLibrary
         /// Reports 1 in OS-9 mode and 0 otherwise, so callers can tell how RMB and "." were
         /// resolved.
         /// </summary>
-        public override int AsmMode { get { return IsOS9 ? 1 : 0; } }
+        public override int AsmMode { get { return IsOS9 ? OS9 : MC6809; } }
         public override KeyValuePair<int, string>[] AssembleList { get { return AsmList.ToArray(); } }
         public override ErrorInfo[] ErrorInformation { get { return Err.ToArray(); } }
         /// <summary>
@@ -560,7 +560,7 @@ namespace AsmLibrary
             // are not final.
             if (Pass >= MaxPass)
             {
-                AddErrorInfo(WARNING, ERROR, 処理不正, AsmMsg.PassAborted);
+                AddErrorInfo(-1, ERROR, 処理不正, AsmMsg.PassAborted);
             }
             return RCode;
         }
@@ -2528,7 +2528,7 @@ namespace AsmLibrary
                 DefLabel.Clear(); DupLabel.Clear(); ifstack.Clear(); paramstack.Clear(); procstack.Clear(); NLabelTable.Clear();
                 _Pass(asmText);
                 // The callback can cancel assembly; a false return stops with a warning.
-                if (EnableCallBack && !SendMessage("Pass" + Pass)) { IsFatal = true; IsLastPass = true; AddErrorInfo(WARNING, ERROR, 処理不正, AsmMsg.PassAborted); return; }
+                if (EnableCallBack && !SendMessage("Pass" + Pass)) { IsFatal = true; IsLastPass = true; AddErrorInfo(-1, ERROR, 処理不正, AsmMsg.PassAborted); return; }
             } while (Pass < MaxPass && IsContinue && !IsFatal);
         }
 
@@ -2660,7 +2660,7 @@ namespace AsmLibrary
             // A labelled PROC removed as unused gets no label.
             if (RemoveUnused && IsOpcode("PROC") && !ProcList.Contains(IsCase ? Label : Label.ToUpper()))
             {
-                if (IsLastPass && !IsP1) AddErrorInfo(WARNING, MESSAGE, 未使用PROC除去, string.Format(AsmMsg.RemoveProc, Label));
+                if (IsLastPass && !IsP1) AddErrorInfo(-1, MESSAGE, 未使用PROC除去, string.Format(AsmMsg.RemoveProc, Label));
                 return;
             }
             int n;
@@ -2849,7 +2849,7 @@ namespace AsmLibrary
             }
             catch (Exception ex)
             {
-                if (IsP1) AddErrorInfo(WARNING, ERROR, ファイル処理不正, ex.Message); else AddErrorInfo(ERROR, ファイル処理不正, ex.Message);
+                if (IsP1) AddErrorInfo(-1, ERROR, ファイル処理不正, ex.Message); else AddErrorInfo(ERROR, ファイル処理不正, ex.Message);
                 // A missing include ends further passes through IsFatal.
                 IsFatal = true;
                 return false;
@@ -3119,7 +3119,7 @@ namespace AsmLibrary
             }
             catch (Exception ex)
             {
-                AddErrorInfo(WARNING, ERROR, ファイル処理不正, ex.Message);
+                AddErrorInfo(-1, ERROR, ファイル処理不正, ex.Message);
                 IsFatal = true;
             }
             Opcode = opcode;

@@ -22,7 +22,7 @@ namespace AsmLibrary
             // include each other in a loop.
             if (++CntLib > 255)
             {
-                AddErrorInfo(-2, ファイル処理不正, AsmMsg.NestingOverflowInLib);
+                AddErrorInfo(ERROR, ファイル処理不正, AsmMsg.NestingOverflowInLib);
                 return false;
             }
             try
@@ -44,7 +44,7 @@ namespace AsmLibrary
             }
             catch(Exception e)
             {
-                AddErrorInfo(-2, ファイル処理不正, e.Message );
+                AddErrorInfo(ERROR, ファイル処理不正, e.Message );
                 // A file that cannot be read or parsed stops assembly, because later passes would
                 // see different source.
                 IsFatal = true ;
@@ -59,7 +59,7 @@ namespace AsmLibrary
             if (!IsAssemble || Opcode.Equals("")) return bin;
               if (!Mnemonic.Contains(Opcode.ToUpper()))
               {
-                  AddErrorInfo(-2, 未定義命令, string.Format(AsmMsg.UnrecognizableMnemonic, Opcode));
+                  AddErrorInfo(ERROR, 未定義命令, string.Format(AsmMsg.UnrecognizableMnemonic, Opcode));
                   return bin ;
               }
             switch (Opcode.ToUpper())
@@ -73,7 +73,7 @@ namespace AsmLibrary
                         CalcValue val = Calc(Operand);
                         if (val.Segment == Segment.Extrn)
                         {
-                            AddErrorInfo(-2, 命令不正, string.Format(AsmMsg.IncorrectFormula, Operand.ToString()));
+                            AddErrorInfo(ERROR, 命令不正, string.Format(AsmMsg.IncorrectFormula, Operand.ToString()));
                         }
                         // The operand of END becomes the entry address, truncated to 16 bits.
                         EntryAddr = (UInt16)val.Value;
@@ -135,7 +135,7 @@ namespace AsmLibrary
                 case ("ENDP"):
                     if (procstack.Count == 0)
                     {
-                        AddErrorInfo(-2 , 命令不正 , AsmMsg.EndpWithoutProc);
+                        AddErrorInfo(ERROR , 命令不正 , AsmMsg.EndpWithoutProc);
                     }
                     break;
 
@@ -144,14 +144,14 @@ namespace AsmLibrary
                     // mismatch, so one stray closer does not cause errors on every later line.
                     if (--CntSWhile < 0)
                     {
-                        AddErrorInfo(-2, マクロ不正, AsmMsg.WEndWithoutSWhile);
+                        AddErrorInfo(ERROR, マクロ不正, AsmMsg.WEndWithoutSWhile);
                         CntSWhile = 0;
                     }
                     break;
                 case ("$UNTIL"):
                     if (--CntSRepeat < 0)
                     {
-                        AddErrorInfo(-2, マクロ不正, AsmMsg.WEndWithoutSWhile);
+                        AddErrorInfo(ERROR, マクロ不正, AsmMsg.WEndWithoutSWhile);
                         CntSRepeat = 0;
                     }
                     break;
@@ -161,13 +161,13 @@ namespace AsmLibrary
                     // $ELSE and $ELIF only check that a $IF is open and leave the count unchanged.
                     if (CntSIf <= 0)
                     {
-                        AddErrorInfo(-2, マクロ不正, AsmMsg.ElseOrEndifWithoutSIf);
+                        AddErrorInfo(ERROR, マクロ不正, AsmMsg.ElseOrEndifWithoutSIf);
                     }
                     break;
                 case ("$ENDIF"):
                     if (--CntSIf < 0)
                     {
-                        AddErrorInfo(-2, マクロ不正, AsmMsg.ElseOrEndifWithoutSIf);
+                        AddErrorInfo(ERROR, マクロ不正, AsmMsg.ElseOrEndifWithoutSIf);
                         CntSIf = 0;
                     }
                     break;
@@ -215,20 +215,20 @@ namespace AsmLibrary
             // the linker assigns.
             if (Seg == Segment.Cseg || Seg == Segment.Dseg)
             {
-                AddErrorInfo(-1, ORG不正, AsmMsg.InvalidOrg);
+                AddErrorInfo(WARNING, ORG不正, AsmMsg.InvalidOrg);
                 return;
             }
             CalcValue val = Calc(Operand);
             if (val.Segment == Segment.Extrn)
             {
-                AddErrorInfo(-2, ORG不正, string.Format(AsmMsg.IncorrectFormula, Operand.ToString()));
+                AddErrorInfo(ERROR, ORG不正, string.Format(AsmMsg.IncorrectFormula, Operand.ToString()));
             }
             PC = (UInt16)val.Value;
             // Reusing an address that already holds code is a warning when OverlapORG is set and
             // an error otherwise.
             if (Obj.ContainsKey(PC))
             {
-                AddErrorInfo((OverlapORG) ? (-1) : (-2), ORG不正, AsmMsg.OverlappedAddress);
+                AddErrorInfo(OverlapORG ? WARNING : ERROR, ORG不正, AsmMsg.OverlappedAddress);
             }
 
             if (!(Label.Equals("")))
@@ -256,7 +256,7 @@ namespace AsmLibrary
         {
             if (Label.Equals(""))
             {
-                AddErrorInfo(-2, ラベル不正, AsmMsg.LackOfLabel);
+                AddErrorInfo(ERROR, ラベル不正, AsmMsg.LackOfLabel);
                 return;
             }
 
@@ -266,7 +266,7 @@ namespace AsmLibrary
             val.Value = (UInt16)val.Value ;
             if (val.Segment == Segment.Extrn)
             {
-                AddErrorInfo(-2, ラベル不正, AsmMsg.IncollectExtRel);
+                AddErrorInfo(ERROR, ラベル不正, AsmMsg.IncollectExtRel);
             }
 
             // A redefinition by EQU is tolerated, with a warning, only when MultiLabel is set and
@@ -276,13 +276,13 @@ namespace AsmLibrary
                 if (val.Value != LabelTable[LABEL].Address ||
                     val.Segment != LabelTable[LABEL].Segment || !MultiLabel)
                 {
-                    AddErrorInfo(-2, ラベル重複定義, string.Format(AsmMsg.MultiplyDefinedLabel, Label));
+                    AddErrorInfo(ERROR, ラベル重複定義, string.Format(AsmMsg.MultiplyDefinedLabel, Label));
                     LabelTable[LABEL].Address = val.Value;
                     return;
                 }
                 else
                 {
-                    AddErrorInfo(-1, ラベル重複定義, string.Format(AsmMsg.MultiplyDefinedLabel, Label));
+                    AddErrorInfo(WARNING, ラベル重複定義, string.Format(AsmMsg.MultiplyDefinedLabel, Label));
 
                 }
             }
@@ -305,7 +305,7 @@ namespace AsmLibrary
                         IsContinue = true;
                         if (IsLastPass)
                         {
-                            AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.UndecidedLavelValue, Label));
+                            AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.UndecidedLavelValue, Label));
                         }
                     }
                 }
@@ -319,7 +319,7 @@ namespace AsmLibrary
             // the absolute segment, so it can be used once at most.
             if (Obj.Count > 0 || Seg != Segment.Aseg)
             {
-                AddErrorInfo(-2, 命令不正, string.Format(AsmMsg.IncollectSegment, Opcode));
+                AddErrorInfo(ERROR, 命令不正, string.Format(AsmMsg.IncollectSegment, Opcode));
                 return;
             }
             switch (Opcode.ToUpper())
@@ -355,12 +355,12 @@ namespace AsmLibrary
                 // only that name.
                 if (LABEL.Equals(""))
                 {
-                    AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+                    AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
                     return;
                 }
                 if (LABEL.ToString().Contains(","))
                 {
-                    AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.IllegalLabelName, token.ToString()));
+                    AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.IllegalLabelName, token.ToString()));
                     IsFatal = true;
                     continue;
                 }
@@ -369,7 +369,7 @@ namespace AsmLibrary
                 // their first 6 characters collide on LABEL_Mod.
                 if (LABEL.Length > 6)
                 {
-                    AddErrorInfo(-1, ラベル不正, string.Format(AsmMsg.LabelNameTooLong, LABEL));
+                    AddErrorInfo(WARNING, ラベル不正, string.Format(AsmMsg.LabelNameTooLong, LABEL));
                     LABEL_Mod = LABEL.Substring(0, 6);
                 }
 
@@ -377,13 +377,13 @@ namespace AsmLibrary
                 // label may be defined later in the source.
                 if (IsLastPass && !LabelTable.ContainsKey(LABEL))
                 {
-                    AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.UndefinedLabel, token.ToString()));
+                    AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.UndefinedLabel, token.ToString()));
                     continue;
                 }
 
                 if (DupLabel.Contains(LABEL_Mod))
                 {
-                    AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.MultiplyDefinedLabel, LABEL_Mod));
+                    AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.MultiplyDefinedLabel, LABEL_Mod));
                     IsFatal = true;
                     continue;
                 }
@@ -415,23 +415,23 @@ namespace AsmLibrary
 
                 if (LABEL.Equals(""))
                 {
-                    AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+                    AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
                     return;
                 }
                 if (LABEL.Contains(","))
                 {
-                    AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.IllegalLabelName, token.ToString()));
+                    AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.IllegalLabelName, token.ToString()));
                     IsFatal = true;
                     continue;
                 }
                 if (LABEL.Length > 6)
                 {
-                    AddErrorInfo(-1, ラベル不正, string.Format(AsmMsg.LabelNameTooLong, LABEL));
+                    AddErrorInfo(WARNING, ラベル不正, string.Format(AsmMsg.LabelNameTooLong, LABEL));
                     LABEL_Mod = LABEL.Substring(0, 6);
                 }
                 if (DupLabel.Contains(LABEL_Mod))
                 {
-                    AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.MultiplyDefinedLabel, LABEL_Mod));
+                    AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.MultiplyDefinedLabel, LABEL_Mod));
                     IsFatal = true;
                     continue;
                 }
@@ -463,7 +463,7 @@ namespace AsmLibrary
             {
                 if (token.Count() == 0)
                 {
-                    AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+                    AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
                     // An empty item, such as the one from a trailing comma, stops processing the
                     // rest of the list.
                     break;
@@ -497,7 +497,7 @@ namespace AsmLibrary
             {
                 if (token.Count() == 0)
                 {
-                    AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+                    AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
                     break;
                 }
                 Output2Bytes(ref bin, Calc(token)) ;
@@ -512,7 +512,7 @@ namespace AsmLibrary
             // no fixed size.
             if (val.Segment != Segment.Aseg)
             {
-                AddErrorInfo(-2, 80, AsmMsg.IncollectExtRel);
+                AddErrorInfo(ERROR, 式不正, AsmMsg.IncollectExtRel);
             }
             // Reserved bytes are filled with 0 only where no code exists yet, so earlier bytes at
             // overlapping addresses are kept.
@@ -534,7 +534,7 @@ namespace AsmLibrary
             // is rejected.
             if (Operand.Equals("") || ope.Length > 2)
             {
-                AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+                AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
                 return bin;
             }
             if (ope.Length == 2)
@@ -545,7 +545,7 @@ namespace AsmLibrary
                 CalcValue val = Calc(ope[1]);
                 if (CC < 0)
                 {
-                    AddErrorInfo(-2, 条件命令不正, string.Format(AsmMsg.IncorrectCC, ope[0].ToString()));
+                    AddErrorInfo(ERROR, 条件命令不正, string.Format(AsmMsg.IncorrectCC, ope[0].ToString()));
                     return bin;
                 }
                 // The Z80 relative jump encodes only NZ, Z, NC and C (indexes 0 to 3), so PO, PE,
@@ -653,7 +653,7 @@ namespace AsmLibrary
                 int i = Array.IndexOf(new string[] { "B", "D", "H", "SP", "BC", "DE", "HL" }, rp.Trim().ToUpper());
                 if (i > 3)
                 {
-                    AddErrorInfo(-1, レジスタ不正, string.Format(AsmMsg.Z80RegisterPair, rp));
+                    AddErrorInfo(WARNING, レジスタ不正, string.Format(AsmMsg.Z80RegisterPair, rp));
                     i -= 4;
                 }
                 return i;
@@ -683,7 +683,7 @@ namespace AsmLibrary
         {
             if (Operand.Count() != 0)
             {
-                AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+                AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
             }
             return n;
         }
@@ -692,7 +692,7 @@ namespace AsmLibrary
         {
             if (val.Segment != Segment.Aseg)
             {
-                AddErrorInfo(-2, 80, AsmMsg.IncollectExtRel);
+                AddErrorInfo(ERROR, 式不正, AsmMsg.IncollectExtRel);
             }
             // The range check runs from pass 2 onward, because forward references are not resolved
             // on pass 1. Values from -0x80 to 0xFF are accepted, covering both signed and unsigned
@@ -701,7 +701,7 @@ namespace AsmLibrary
             {
                 if (val.Value > 0xff || val.Value < -0x80)
                 {
-                    AddErrorInfo(-2, 値不正, string.Format(AsmMsg.ValueOutOfRange, val.Value));
+                    AddErrorInfo(ERROR, 値不正, string.Format(AsmMsg.ValueOutOfRange, val.Value));
                 }
             }
             return val.Value;
@@ -712,13 +712,13 @@ namespace AsmLibrary
 
             if (val.Segment != Segment.Aseg)
             {
-                AddErrorInfo(-2, 80, AsmMsg.IncollectExtRel);
+                AddErrorInfo(ERROR, 式不正, AsmMsg.IncollectExtRel);
             }
             if (Pass > 1)
             {
                 if (val.Value > 7 || val.Value < 0)
                 {
-                    AddErrorInfo(-2, 値不正, string.Format(AsmMsg.IncorrectBit, val.Value));
+                    AddErrorInfo(ERROR, 値不正, string.Format(AsmMsg.IncorrectBit, val.Value));
                 }
             }
             // The bit number is masked into the 3-bit field even after an error, so the output
@@ -811,7 +811,7 @@ namespace AsmLibrary
         {
             if (Seg != val.Segment)
             {
-                AddErrorInfo(-2, ブランチ不正, AsmMsg.BranchTooFar);
+                AddErrorInfo(ERROR, ブランチ不正, AsmMsg.BranchTooFar);
             }
             // The displacement is relative to the address after the two-byte instruction. For
             // example, beforePC 0x100 and target 0x0F0 give 0xF0-0x100-2 = -18, which is emitted
@@ -822,7 +822,7 @@ namespace AsmLibrary
             {
                 if (val.Value > 0x7f || val.Value < -0x80)
                 {
-                    AddErrorInfo(-2, ブランチ不正, string.Format(AsmMsg.BranchTooFar));
+                    AddErrorInfo(ERROR, ブランチ不正, string.Format(AsmMsg.BranchTooFar));
                 }
             }
             

@@ -20,7 +20,7 @@ namespace AsmLibrary
 			Dictionary<int, Binary> rt = new Dictionary<int, Binary>();
 
 			AsmLib.Tokens[] param = Operand.Trim().Split();
-			if (param.Length != 2) { AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString())); return rt; }
+			if (param.Length != 2) { AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString())); return rt; }
 			Param p0 = ParamAnalysis(param[0]);
 			Param p1 = ParamAnalysis(param[1]);
             if (p0.Type == P.Reg && p1.Type == P.Reg)
@@ -56,7 +56,7 @@ namespace AsmLibrary
                 {   // MOV m,r
                     Output1Byte(ref rt, 0x70 + r2);
                 }
-                else { AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString())); }
+                else { AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString())); }
             }
 
 			return rt;
@@ -70,7 +70,7 @@ namespace AsmLibrary
 			Dictionary<int, Binary> rt = new Dictionary<int, Binary>();
 
 			AsmLib.Tokens[] param = Operand.Trim().Split();
-			if (param.Length != 2) { AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString())); return rt; }
+			if (param.Length != 2) { AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString())); return rt; }
 			Param p0 = ParamAnalysis(param[0]);
 			Param p1 = ParamAnalysis(param[1]);
 			if (p0.Type == P.Reg)
@@ -97,7 +97,7 @@ namespace AsmLibrary
 					Output1Byte(ref rt, 0x36);
 					Output1Byte(ref rt, Byte(Calc(p1.Text)));
 				}
-				else { AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, p0.Text)); }
+				else { AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, p0.Text)); }
 			}
 
 			return rt;
@@ -125,7 +125,7 @@ namespace AsmLibrary
 					mnemonic = Opcode.ToUpper() + (rp == 0 ? "B" : "D");	//LDAX,STAX
 					Output1Byte(ref rt, CodeTable[mnemonic]);
 				}
-				else { AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString())); }
+				else { AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString())); }
 			}
 
 			return rt;
@@ -139,7 +139,7 @@ namespace AsmLibrary
 			Dictionary<int, Binary> rt = new Dictionary<int, Binary>();
 
 			AsmLib.Tokens[] param = Operand.Trim().Split();
-			if (param.Length != 2) { AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString())); return rt; }
+			if (param.Length != 2) { AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString())); return rt; }
 			// IsRegPair yields the pair index 0-3 directly, while the numeric form below uses
 			// register numbers 0,2,4,6 and is halved to get the same index.
 			int rp = IsRegPair(param[0].ToString());
@@ -157,7 +157,7 @@ namespace AsmLibrary
 					Output1Byte(ref rt, 0x01 + ((c / 2) << 4));
 					Output2Bytes(ref rt, Calc(param[1]));
 				}
-				else { AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, param[0].ToString())); }
+				else { AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, param[0].ToString())); }
 			}
 
 			return rt;
@@ -192,7 +192,7 @@ namespace AsmLibrary
 					{   // PUSH,POP rr
 						Output1Byte(ref rt, CodeTable[Opcode] + ((c / 2) << 4));
 					}
-					else { AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, rp)); }
+					else { AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, rp)); }
 				}
 			}
 
@@ -226,7 +226,7 @@ namespace AsmLibrary
 					{	// ADD,ADC,SUB,SBB,ANA,ORA,XRA,CMP r 
 						Output1Byte(ref rt, CodeTable[Opcode] + c);
 					}
-					else { AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString())); }
+					else { AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString())); }
 				}
 			}
 
@@ -259,7 +259,7 @@ namespace AsmLibrary
 					{	// INR,DCR r
 						Output1Byte(ref rt, CodeTable[Opcode] + (c << 3));
 					}
-					else { AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString())); }
+					else { AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString())); }
 				}
 			}
 
@@ -286,7 +286,7 @@ namespace AsmLibrary
 				{   // DAD,INX,DCX rr
 					Output1Byte(ref rt, CodeTable[Opcode] + ((c / 2) << 4));
 				}
-				else { AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString())); }
+				else { AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString())); }
 			}
 
 			return rt;
@@ -616,7 +616,7 @@ namespace AsmLibrary
 			}
 			catch (Exception e)
 			{
-				AddLinkErr(-2, リンク不正, e.Message);
+				AddLinkErr(ERROR, リンク不正, e.Message);
 			}
 			// With no output bytes, start and entry fall back to the requested location and the
 			// image is empty.
@@ -680,7 +680,7 @@ namespace AsmLibrary
 						// that chain keep their link values as code.
 						if (!LabelTable.TryGetValue(link.Key, out sa))
 						{
-							AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UndefinedLabel, link.Key));
+							AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UndefinedLabel, link.Key));
 							break;
 						}
 						// Each external reference site holds, until resolved, the address of the
@@ -721,7 +721,7 @@ namespace AsmLibrary
 					PC = e.Key + ((rObj.Segment == Segment.Cseg || rObj.Segment == Segment.Dseg) ? rObj.Start : 0);
 					// A byte at an address already filled is still written, but an error or, when
 					// OverlapORG is set, a warning level is recorded.
-					if (Obj.ContainsKey(PC)) { AddLinkErr(OverlapORG ? -1 : -2, ORG不正, AsmMsg.OverlappedAddress); }
+					if (Obj.ContainsKey(PC)) { AddLinkErr(OverlapORG ? WARNING : ERROR, ORG不正, AsmMsg.OverlappedAddress); }
 					Output1Byte(ref Obj, e.Value.Code);
 				}
 			}

@@ -50,7 +50,7 @@ namespace AsmLibrary
 							// The second byte of an offset value must also be an absolute byte
 							// (leading bit 0); if not, the error is recorded but the bits are
 							// still read as they stand.
-							if (GetBit() != 0) AddLinkErr(-2, リンク不正, string.Format(AsmMsg.ProgramError, "2nd byte of Ext+Offset is not Aseg"));
+							if (GetBit() != 0) AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.ProgramError, "2nd byte of Ext+Offset is not Aseg"));
 							Output1Byte(ref rb.Code, Get1B(), Segment.Aseg, comadr / 0x100);
 							comadr = 0;
 						}
@@ -82,7 +82,7 @@ namespace AsmLibrary
 								// load.
 								if (LabelTable.ContainsKey(label) || rb.PubLabel.Contains(label))
 								{
-									AddLinkErr(-2, ラベル不正, string.Format(AsmMsg.MultiplyDefinedLabel, label));
+									AddLinkErr(ERROR, ラベル不正, string.Format(AsmMsg.MultiplyDefinedLabel, label));
 									continue;
 								}
 								// リンカブル版では、ラベルが定義されたことにして参照時に相対アドレスを計算する
@@ -93,7 +93,7 @@ namespace AsmLibrary
 							else if (itemType == 1)
 							{
 								GetBF();
-								AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "COMMON"));
+								AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "COMMON"));
 							}
 							// NAME
 							else if (itemType == 2)
@@ -104,20 +104,20 @@ namespace AsmLibrary
 							else if (itemType == 3)
 							{
 								GetBF();
-								AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "UNUSED"));
+								AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "UNUSED"));
 							}
 							// UNUSED
 							else if (itemType == 4)
 							{
 								GetBF();
-								AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "UNUSED"));
+								AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "UNUSED"));
 							}
 							// COMMON値定義		2バイトのCOMMON値、1バイトの長さ、4×n バイトの文字列
 							else if (itemType == 5)
 							{
 								GetAF();
 								GetBF();
-								AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "COMMON"));
+								AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "COMMON"));
 							}
 							// EXTRN	2バイト値、1バイトの長さ、4×n 文字列
 							else if (itemType == 6)
@@ -126,7 +126,7 @@ namespace AsmLibrary
 								string label = GetBF();
 								if (rb.ExtLabel.ContainsKey(label))			// 定義済みならエラー
 								{
-									AddLinkErr(-2, ラベル不正, string.Format(AsmMsg.MultiplyDefinedLabel, label));
+									AddLinkErr(ERROR, ラベル不正, string.Format(AsmMsg.MultiplyDefinedLabel, label));
 									continue;
 								}
 								rb.ExtLabel.Add(label, addr);
@@ -141,7 +141,7 @@ namespace AsmLibrary
 								// when the PUBLIC item was read.
 								if (!LabelTable.ContainsKey(label) || !rb.PubLabel.Contains(label))
 								{
-									AddLinkErr(-2, ラベル不正, string.Format(AsmMsg.UndefinedLabel, label));
+									AddLinkErr(ERROR, ラベル不正, string.Format(AsmMsg.UndefinedLabel, label));
 									continue;
 								}
 								LabelTable[label] = addr;
@@ -151,7 +151,7 @@ namespace AsmLibrary
 							{
 								GetAF();
 								GetBF();
-								AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "UNUSED"));
+								AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "UNUSED"));
 							}
 							// COMMON部の開始番地を指定
 							else if (itemType == 9)
@@ -174,7 +174,7 @@ namespace AsmLibrary
 								// Extrn means no location counter has been seen yet.
 								if (rb.Segment != Segment.Extrn && rb.Segment != addr.Segment)
 								{
-									AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "MULTI SEGMENTS"));
+									AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "MULTI SEGMENTS"));
 									continue;
 								}
 								PC = addr.Address;
@@ -182,7 +182,7 @@ namespace AsmLibrary
 								// it is a warning only when OverlapORG is set.
 								if (rb.Code.ContainsKey(PC))
 								{
-									AddLinkErr(OverlapORG ? -1 : -2, ORG不正, AsmMsg.OverlappedAddress);
+									AddLinkErr(OverlapORG ? WARNING : ERROR, ORG不正, AsmMsg.OverlappedAddress);
 								}
 								if (rb.Start < 0)
 								{
@@ -194,7 +194,7 @@ namespace AsmLibrary
 							else if (itemType == 12)
 							{
 								GetAF();
-								AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "UNKNOWN"));
+								AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "UNKNOWN"));
 							}
 							// RSEGで残りの領域を書き込む
 							else if (itemType == 13)
@@ -240,7 +240,7 @@ namespace AsmLibrary
 							{
 								Get1B();
 								Get1B();
-								AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "COMMON"));
+								AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "COMMON"));
 								comadr = 0;
 							}
 						}
@@ -251,14 +251,14 @@ namespace AsmLibrary
 				// reported even though its bytes were read.
 				if (rb.Segment == Segment.Extrn)
 				{
-					AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "NOT FOUND 'LOCATION COUNTER'"));
+					AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "NOT FOUND 'LOCATION COUNTER'"));
 				}
 			}
 			catch (Exception ex)
 			{
 				// Running off the end of the buffer, or any other exception, becomes a link error;
 				// the outputs below are still filled in from what was read so far.
-				AddLinkErr(-2, リンク不正, ex.Message);
+				AddLinkErr(ERROR, リンク不正, ex.Message);
 			}
 			name = rb.Name;
 			segment = rb.Segment;
@@ -281,7 +281,7 @@ namespace AsmLibrary
 			int val = Get2B();
 			// Subtype 3 (COMMON) is reported as unsupported but still returned as Extrn, so
 			// callers keep reading the stream.
-			if (sub == 3) AddLinkErr(-2, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "COMMON"));
+			if (sub == 3) AddLinkErr(ERROR, リンク不正, string.Format(AsmMsg.UnsupportableFormat, "COMMON"));
 			if (sub == 2) seg = Segment.Dseg;
 			else if (sub == 1) seg = Segment.Cseg;
 			else if (sub == 0) seg = Segment.Aseg;
@@ -531,7 +531,7 @@ namespace AsmLibrary
 					// recursion stops after 256 nested expansions.
 					if (CntMacro++ > 255)
 					{
-						AddErrorInfo(-2, マクロ不正, AsmMsg.NestingOverflowMacro);
+						AddErrorInfo(ERROR, マクロ不正, AsmMsg.NestingOverflowMacro);
 						return false;
 					}
 					paramstack.Push(paramTable[i]);
@@ -573,7 +573,7 @@ namespace AsmLibrary
 				ptable[0] = new TABLE<string, string>(IsCase);
 
 				// 既定のパラメータと異なる数のパラメータが渡された場合は通知
-				if (MacroParam[Opcode].Count() != ope.Length) AddErrorInfo(-1, マクロ不正, AsmMsg.MacroParamUnmatch);
+				if (MacroParam[Opcode].Count() != ope.Length) AddErrorInfo(WARNING, マクロ不正, AsmMsg.MacroParamUnmatch);
 
 				// マクロに渡すパラメータの設定
 				// オペランドのパラメータ個数で回すのではなくて、存在する引数の数で回して、
@@ -618,7 +618,7 @@ namespace AsmLibrary
 					// パラメータが指定形式を満たしていない場合はエラー
 					if (ope.Length != 2)
 					{
-						AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+						AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
 						cnt = 0;
 						break;
 					}
@@ -638,7 +638,7 @@ namespace AsmLibrary
 					// パラメータが指定形式を満たしていない場合はエラー
 					if (ope.Length != 2)
 					{
-						AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand));
+						AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand));
 						cnt = 0;
 						break;
 					}
@@ -658,7 +658,7 @@ namespace AsmLibrary
 					// マクロ名が無い場合
 					if (Label.Equals(""))
 					{
-						AddErrorInfo(-2, マクロ不正, string.Format(AsmMsg.InvalidMacroName, Label));
+						AddErrorInfo(ERROR, マクロ不正, string.Format(AsmMsg.InvalidMacroName, Label));
 						break;
 					}
 
@@ -675,7 +675,7 @@ namespace AsmLibrary
 
 						CheckMacroName(t);		// 名称重複はここをチェックする
 						string s = IsCase ? t : t.ToUpper();
-						if (list.Contains(s)) AddErrorInfo(-1, マクロ不正, string.Format(AsmMsg.MultiplyDefinedParameter, t));
+						if (list.Contains(s)) AddErrorInfo(WARNING, マクロ不正, string.Format(AsmMsg.MultiplyDefinedParameter, t));
 						else list.Add(s);
 					}
 
@@ -703,7 +703,7 @@ namespace AsmLibrary
 			// checks start from zero.
 			if (--CntMacro < 0)
 			{
-				AddErrorInfo(-2, マクロ不正, AsmMsg.EndmWithoutMacro);
+				AddErrorInfo(ERROR, マクロ不正, AsmMsg.EndmWithoutMacro);
 				CntMacro = 0;
 				return false;
 			}
@@ -718,7 +718,7 @@ namespace AsmLibrary
 		{
 			if (paramstack.Count == 0)
 			{
-				AddErrorInfo(-2, マクロ不正, AsmMsg.LocalOutsideMacro);
+				AddErrorInfo(ERROR, マクロ不正, AsmMsg.LocalOutsideMacro);
 				return;
 			}
 			string[] ope = Split(Operand.ToString(), new char[] { ',' }, true);
@@ -726,7 +726,7 @@ namespace AsmLibrary
 			{
 				if (paramstack.Peek().ContainsKey(local))
 				{
-					AddErrorInfo(-1, マクロ不正, string.Format(AsmMsg.MultiplyDefinedParameter, local));
+					AddErrorInfo(WARNING, マクロ不正, string.Format(AsmMsg.MultiplyDefinedParameter, local));
 					CntLocal++;
 					continue;
 				}
@@ -840,7 +840,7 @@ namespace AsmLibrary
 					{
 						IsFatal = true;
 						IsLastPass = true;
-						AddErrorInfo(-1, -2, 処理不正, AsmMsg.PassAborted);
+						AddErrorInfo(-1, ERROR, 処理不正, AsmMsg.PassAborted);
 						return;
 					}
 				}
@@ -952,7 +952,7 @@ namespace AsmLibrary
 						// EXITM ends only the current expansion; outside a macro it is an error
 						// and assembly carries on.
 						if (CntMacro > 0) break;
-						AddErrorInfo(-2, マクロ不正, AsmMsg.ExitmOutsideMacro);
+						AddErrorInfo(ERROR, マクロ不正, AsmMsg.ExitmOutsideMacro);
 					}
 					// END inside an included or expanded body breaks only this _Pass level;
 					// ExpandMacro checks the same opcode to stop repeating.
@@ -1041,7 +1041,7 @@ namespace AsmLibrary
 			{
 				if (!ProcList.Contains(IsCase ? Label : Label.ToUpper()))
 				{
-					if (IsLastPass) AddErrorInfo(-1, 0, 80, string.Format(AsmMsg.RemoveProc, Label));
+					if (IsLastPass) AddErrorInfo(-1, MESSAGE, 未使用PROC除去, string.Format(AsmMsg.RemoveProc, Label));
 					return;
 				}
 			}
@@ -1059,11 +1059,11 @@ namespace AsmLibrary
 				// 前に定義したラベルと同じ位置なら警告に留める
 				if (LabelTable[label].Address == beforePC && MultiLabel)
 				{
-					AddErrorInfo(-1, ラベル重複定義, string.Format(AsmMsg.MultiplyDefinedLabel, Label));
+					AddErrorInfo(WARNING, ラベル重複定義, string.Format(AsmMsg.MultiplyDefinedLabel, Label));
 				}
 				else
 				{
-					AddErrorInfo(-2, ラベル重複定義, string.Format(AsmMsg.MultiplyDefinedLabel, Label));
+					AddErrorInfo(ERROR, ラベル重複定義, string.Format(AsmMsg.MultiplyDefinedLabel, Label));
 				}
 			}
 
@@ -1086,7 +1086,7 @@ namespace AsmLibrary
 					LabelTable[label].Address = PC;
 					LabelTable[label].Segment = Seg;
 					IsContinue = true;	// パス2で割り当てが変わる可能性がある時はパス繰り返し
-					if (IsLastPass) AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.UndecidedLavelValue, Label));
+					if (IsLastPass) AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.UndecidedLavelValue, Label));
 				}
 			}
 
@@ -1103,22 +1103,22 @@ namespace AsmLibrary
 			// below.
 			if (label.Length > 1 && Regex.IsMatch(label.Substring(1), @"[^A-Za-z0-9_@\?]"))
 			{
-				AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.IllegalLabelName, label));
+				AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.IllegalLabelName, label));
 				return false;
 			}
 			if (label.Equals("@") || label.Equals("_") || label.Equals("?"))
 			{
-				AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.InvalidLabelName, label));
+				AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.InvalidLabelName, label));
 				return false;
 			}
 			if (Regex.IsMatch(label[0].ToString(), @"[^A-Za-z_@\?]"))
 			{
-				AddErrorInfo(-2, ラベル不正, string.Format(AsmMsg.IllegalTopOfLabelName, label));
+				AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.IllegalTopOfLabelName, label));
 				return false;
 			}
 			if (!IsZ80 && ResvTable.ContainsKey(Label))
 			{
-				AddErrorInfo(-1, ラベル不正, string.Format(AsmMsg.LabelReserved, Label));
+				AddErrorInfo(WARNING, ラベル不正, string.Format(AsmMsg.LabelReserved, Label));
 				return false;
 			}
 			return true;
@@ -1132,19 +1132,19 @@ namespace AsmLibrary
 		{
 			if (Regex.IsMatch(label, @"[^A-Za-z0-9_@\?]"))
 			{
-				AddErrorInfo(-2, マクロ不正, string.Format(AsmMsg.IllegalMacroName, label));
+				AddErrorInfo(ERROR, マクロ不正, string.Format(AsmMsg.IllegalMacroName, label));
 			}
 			if (label.Equals("@") || label.Equals("_") || label.Equals("?"))
 			{
-				AddErrorInfo(-2, マクロ不正, string.Format(AsmMsg.InvalidMacroName, label));
+				AddErrorInfo(ERROR, マクロ不正, string.Format(AsmMsg.InvalidMacroName, label));
 			}
 			if (Regex.IsMatch(label[0].ToString(), @"[^A-Za-z_\?]"))
 			{
-				AddErrorInfo(-2, マクロ不正, string.Format(AsmMsg.IllegalTopOfMacroName, label));
+				AddErrorInfo(ERROR, マクロ不正, string.Format(AsmMsg.IllegalTopOfMacroName, label));
 			}
 			if (!IsZ80 && ResvTable.ContainsKey(label))
 			{
-				AddErrorInfo(-1, マクロ不正, string.Format(AsmMsg.MacroReserved, label));
+				AddErrorInfo(WARNING, マクロ不正, string.Format(AsmMsg.MacroReserved, label));
 			}
 		}
 
@@ -1194,7 +1194,7 @@ namespace AsmLibrary
 				// エラーチェック
 				if (ifstack.Count == 0 || ifstack.Peek().IsElse)
 				{
-					AddErrorInfo(-2, 条件命令不正, AsmMsg.ElseOrEndifWithoutIf);
+					AddErrorInfo(ERROR, 条件命令不正, AsmMsg.ElseOrEndifWithoutIf);
 					return;
 				}
 				// 反転
@@ -1224,7 +1224,7 @@ namespace AsmLibrary
 			// ENDIF(true)
 			if (IsOpcode("ENDIF"))
 			{
-				if (ifstack.Count == 0) AddErrorInfo(-2, 条件命令不正, AsmMsg.ElseOrEndifWithoutIf);
+				if (ifstack.Count == 0) AddErrorInfo(ERROR, 条件命令不正, AsmMsg.ElseOrEndifWithoutIf);
 				else ifstack.Pop();
 			}
 

@@ -553,7 +553,7 @@ namespace AsmLibrary
 			//スタックチェック
 			if (CntSIf++ > 255)
 			{
-				AddErrorInfo(-2, 24, AsmMsg.NestingOverflowMacro);
+				AddErrorInfo(ERROR, マクロ不正, AsmMsg.NestingOverflowMacro);
 				return (false);
 			}
 
@@ -625,7 +625,7 @@ namespace AsmLibrary
 					if (IsOpcode("$IF")) { cels++; }
 					// A further $ELIF or $ELSE at depth 0 after $ELSE is reported, and the line is
 					// still copied.
-					if (IsOpcode("$ELIF") || IsOpcode("$ELSE")) { if (cels <= 0) { AddErrorInfo(-2, 条件命令不正, AsmMsg.SElseAlreadyExist); } }
+					if (IsOpcode("$ELIF") || IsOpcode("$ELSE")) { if (cels <= 0) { AddErrorInfo(ERROR, 条件命令不正, AsmMsg.SElseAlreadyExist); } }
 					if (IsOpcode("$ENDIF")) { if (cels-- <= 0) { break; } }
 					asmList.Add(asmText[line]);
 				}
@@ -659,7 +659,7 @@ namespace AsmLibrary
 
 			if (CntSWhile++ > 255)
 			{
-				AddErrorInfo(-2, 24, AsmMsg.NestingOverflowMacro);
+				AddErrorInfo(ERROR, マクロ不正, AsmMsg.NestingOverflowMacro);
 				return (false);
 			}
 
@@ -723,7 +723,7 @@ namespace AsmLibrary
 
 			if (CntSRepeat++ > 255)
 			{
-				AddErrorInfo(-2, 24, AsmMsg.NestingOverflowMacro);
+				AddErrorInfo(ERROR, マクロ不正, AsmMsg.NestingOverflowMacro);
 				return (false);
 			}
 
@@ -863,7 +863,7 @@ namespace AsmLibrary
 			//オペランド数
 			if (operands.Length != 2)
 			{
-				AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+				AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
 				return (list);
 			}
 
@@ -884,7 +884,7 @@ namespace AsmLibrary
 				// 0..2 as returned by IsRegPair.
 				if ((IsRegPair(left, true) < 0) || (IsRegPair(left, true) > 2))
 				{
-					AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, operands[0].ToString()));
+					AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, operands[0].ToString()));
 					return (list);
 				}
 			}
@@ -893,7 +893,7 @@ namespace AsmLibrary
 			if ((right.Type == P.Reg && right.Text.Equals("A")) ||
 				(right.Type == P.RegPair && right.Text.Equals("SP")))
 			{
-				AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, operands[1].ToString()));
+				AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, operands[1].ToString()));
 				return (list);
 			}
 
@@ -1043,11 +1043,11 @@ namespace AsmLibrary
 					break;
 
 				default:
-					AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+					AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
 					return (list);
 			}
 
-			AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+			AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
 			return (list);
 		}
 

@@ -215,7 +215,7 @@ namespace AsmLibrary
             // Reached only when no branch above returned, so every operand shape not listed here,
             // including a bracketed pair other than HL, is reported as illegal and yields an empty
             // list.
-            AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+            AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
             return code;
         }
 
@@ -243,7 +243,7 @@ namespace AsmLibrary
                 case "PO": return "PE";
                 case "PE": return "PO";
             }
-            AddErrorInfo(-2, 条件命令不正, string.Format(AsmMsg.IncorrectCC, opr));
+            AddErrorInfo(ERROR, 条件命令不正, string.Format(AsmMsg.IncorrectCC, opr));
             return opr;
         }
 
@@ -265,7 +265,7 @@ namespace AsmLibrary
                 case "PO": return "PO";
                 case "PE": return "PE";
             }
-            AddErrorInfo(-2, 条件命令不正, string.Format(AsmMsg.IncorrectCC, opr));
+            AddErrorInfo(ERROR, 条件命令不正, string.Format(AsmMsg.IncorrectCC, opr));
             return "";
         }
 
@@ -472,7 +472,7 @@ namespace AsmLibrary
                     Output1Byte(ref binary, NOP(0x67));
                     break;
                 default:
-                    AddErrorInfo(-2, 未定義命令, string.Format(AsmMsg.UnimplementedOpcode, Opcode));
+                    AddErrorInfo(ERROR, 未定義命令, string.Format(AsmMsg.UnimplementedOpcode, Opcode));
                     break;
             }
             return binary;
@@ -491,7 +491,7 @@ namespace AsmLibrary
             Tokens[] ops = Operand.Trim().Split();
             if (ops.Length != 2)
             {
-                AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+                AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
                 return bin;
             }
             string lw = ops[0].ToString().ToUpper();   // first token
@@ -715,11 +715,11 @@ namespace AsmLibrary
             {
                 if (!RegCheck(op))
                 {
-                    AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, op.ToString()));
+                    AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, op.ToString()));
                     return bin;
                 }
             }
-            AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+            AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
             return bin;
         }
         #endregion
@@ -735,7 +735,7 @@ namespace AsmLibrary
             Tokens[] ops = Operand.Trim().Split();
             if (ops.Length != 2)
             {
-                AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+                AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
                 return bin;
             }
             string lw = ops[0].ToString().ToUpper();   // first token
@@ -768,11 +768,11 @@ namespace AsmLibrary
             {
                 if (!RegCheck(op))
                 {
-                    AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, op.ToString()));
+                    AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, op.ToString()));
                     return bin;
                 }
             }
-            AddErrorInfo(-2, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
+            AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
             return bin;
         }
         #endregion
@@ -806,7 +806,7 @@ namespace AsmLibrary
                     }
                     break;
             }
-            AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString()));
+            AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString()));
             return bin;
         }
         #endregion
@@ -862,7 +862,7 @@ namespace AsmLibrary
                 Output1Byte(ref bin, opcode);
                 return bin;
             }
-            AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString()));
+            AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString()));
             return bin;
         }
 
@@ -912,7 +912,7 @@ namespace AsmLibrary
                 Output1Byte(ref bin, opcode);
                 return bin;
             }
-            AddErrorInfo(-2, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString()));
+            AddErrorInfo(ERROR, レジスタ不正, string.Format(AsmMsg.IncorrectRegister, Operand.ToString()));
             return bin;
         }
         #endregion

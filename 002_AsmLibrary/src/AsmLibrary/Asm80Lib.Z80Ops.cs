@@ -139,7 +139,7 @@ namespace AsmLibrary
       Tokens[] Ope = Operand.Trim().Split();
       if (Ope.Length != 2)
       {
-        AddErrorInfo(-2, オペランド不正,
+        AddErrorInfo(ERROR, オペランド不正,
           string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
         return bbuf;
       }
@@ -197,7 +197,7 @@ namespace AsmLibrary
         Output1Byte(ref bbuf, Byte(Calc(param.Text)));
         return bbuf;
       }
-      AddErrorInfo(-2, レジスタ不正,
+      AddErrorInfo(ERROR, レジスタ不正,
         string.Format(AsmMsg.IncorrectRegister, Ope[0].ToString()));
       return bbuf;
     }
@@ -212,7 +212,7 @@ namespace AsmLibrary
       Tokens[] Ope = Operand.Trim().Split();
       if (Ope.Length != 2)
       {
-        AddErrorInfo(-2, オペランド不正,
+        AddErrorInfo(ERROR, オペランド不正,
           string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
         return bbuf;
       }
@@ -257,7 +257,7 @@ namespace AsmLibrary
         Output1Byte(ref bbuf, Byte(Calc(param.Text)));
         return bbuf;
       }
-      AddErrorInfo(-2, レジスタ不正,
+      AddErrorInfo(ERROR, レジスタ不正,
         string.Format(AsmMsg.IncorrectRegister, Ope[0].ToString()));
       return bbuf;
     }
@@ -309,7 +309,7 @@ namespace AsmLibrary
         Output1Byte(ref bbuf, CodeTable[Opcode + "RP"] + (param.Value << 4));	// コードの出力
         return bbuf;
       }
-      AddErrorInfo(-2, レジスタ不正,
+      AddErrorInfo(ERROR, レジスタ不正,
         string.Format(AsmMsg.IncorrectRegister, Operand.ToString()));
 
       return bbuf;
@@ -376,7 +376,7 @@ namespace AsmLibrary
       // enabled.
       if (Ope.Length != 2 && !(IsUndefined && Ope.Length == 3))
       {
-        AddErrorInfo(-2, オペランド不正,
+        AddErrorInfo(ERROR, オペランド不正,
           string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
         return bbuf;
       }
@@ -416,7 +416,7 @@ namespace AsmLibrary
         Output1Byte(ref bbuf, CodeTable[Opcode] + (n << 3) + param2.Value);
         return bbuf;
       }
-      AddErrorInfo(-2, レジスタ不正,
+      AddErrorInfo(ERROR, レジスタ不正,
         string.Format(AsmMsg.IncorrectRegister, Ope[1].ToString()));
       return bbuf;
     }
@@ -432,7 +432,7 @@ namespace AsmLibrary
       // An empty operand, or more than a condition and a target, is rejected.
       if (Operand.Equals("") || Ope.Length > 2)
       {
-        AddErrorInfo(-2, オペランド不正,
+        AddErrorInfo(ERROR, オペランド不正,
            string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
         return bbuf;
       }
@@ -446,7 +446,7 @@ namespace AsmLibrary
           Output2Bytes(ref bbuf, Calc(Ope[1]));
           return bbuf;
         }
-        AddErrorInfo(-2, 条件命令不正,
+        AddErrorInfo(ERROR, 条件命令不正,
            string.Format(AsmMsg.IncorrectCC, Ope[0].ToString()));
         return bbuf;
       }
@@ -482,7 +482,7 @@ namespace AsmLibrary
       Tokens[] Ope = Operand.Trim().Split();
       if (Operand.Equals("") || Ope.Length > 2)
       {
-        AddErrorInfo(-2, オペランド不正,
+        AddErrorInfo(ERROR, オペランド不正,
            string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
         return bbuf;
       }
@@ -498,7 +498,7 @@ namespace AsmLibrary
           OutputRByte(ref bbuf, Calc(Ope[1]));
           return bbuf;
         }
-        AddErrorInfo(-2, 条件命令不正,
+        AddErrorInfo(ERROR, 条件命令不正,
            string.Format(AsmMsg.IncorrectCC, Ope[0].ToString()));
         return bbuf;
       }
@@ -518,7 +518,7 @@ namespace AsmLibrary
       Tokens[] Ope = Operand.Trim().Split();
       if (Operand.Equals("") || Ope.Length > 2)
       {
-        AddErrorInfo(-2, オペランド不正,
+        AddErrorInfo(ERROR, オペランド不正,
            string.Format(AsmMsg.IllegalOperand, Operand));
         return bbuf;
       }
@@ -532,7 +532,7 @@ namespace AsmLibrary
           Output2Bytes(ref bbuf, Calc(Ope[1]));
           return bbuf;
         }
-        AddErrorInfo(-2, 条件命令不正,
+        AddErrorInfo(ERROR, 条件命令不正,
            string.Format(AsmMsg.IncorrectCC, Ope[0].ToString()));
         return bbuf;
       }
@@ -561,7 +561,7 @@ namespace AsmLibrary
         Output1Byte(ref bbuf, 0xC0 + (cond << 3));		// コードの出力
         return bbuf;
       }
-      AddErrorInfo(-2, 条件命令不正,
+      AddErrorInfo(ERROR, 条件命令不正,
          string.Format(AsmMsg.IncorrectCC, Operand.ToString()));
       return bbuf;
     }
@@ -579,7 +579,7 @@ namespace AsmLibrary
       // size.
       if (Array.IndexOf(value, n1) < 0)
       {
-        AddErrorInfo(-2, オペランド不正,
+        AddErrorInfo(ERROR, オペランド不正,
            string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
       }
       // The vector divided by 8 goes into bits 3-5. 0x38 gives 7<<3, so 0xC7+0x38 = 0xFF.
@@ -615,7 +615,7 @@ namespace AsmLibrary
             return bbuf;
         }
       }
-      AddErrorInfo(-2, オペランド不正,
+      AddErrorInfo(ERROR, オペランド不正,
          string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
       return bbuf;
 
@@ -631,7 +631,7 @@ namespace AsmLibrary
       Tokens[] Ope = Operand.Trim().Split();
       if (Ope.Length != 2)
       {
-        AddErrorInfo(-2, オペランド不正,
+        AddErrorInfo(ERROR, オペランド不正,
           string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
         return bbuf;
       }
@@ -663,11 +663,11 @@ namespace AsmLibrary
       }
       if (param1.Type != P.Reg)
       {
-        AddErrorInfo(-2, レジスタ不正,
+        AddErrorInfo(ERROR, レジスタ不正,
           string.Format(AsmMsg.IncorrectRegister, Ope[0].ToString()));
         return bbuf;
       }
-      AddErrorInfo(-2, オペランド不正,
+      AddErrorInfo(ERROR, オペランド不正,
         string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
       return bbuf;
     }
@@ -683,7 +683,7 @@ namespace AsmLibrary
       Tokens[] Ope = Operand.Trim().Split();
       if (Ope.Length != 2)
       {
-        AddErrorInfo(-2, オペランド不正,
+        AddErrorInfo(ERROR, オペランド不正,
           string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
         return bbuf;
       }
@@ -715,11 +715,11 @@ namespace AsmLibrary
       }
       if (param2.Type != P.Reg)
       {
-        AddErrorInfo(-2, レジスタ不正,
+        AddErrorInfo(ERROR, レジスタ不正,
           string.Format(AsmMsg.IncorrectRegister, Ope[1].ToString()));
         return bbuf;
       }
-      AddErrorInfo(-2, オペランド不正,
+      AddErrorInfo(ERROR, オペランド不正,
         string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
       return bbuf;
     }

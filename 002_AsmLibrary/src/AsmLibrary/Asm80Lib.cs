@@ -106,7 +106,7 @@ namespace AsmLibrary
         // アセンブラモード
         public override int AsmMode
         {
-            get { return IsZ80 ? 3 : 2; }
+            get { return IsZ80 ? Z80 : I8080; }
         }
 
         // アセンブリリスト
