@@ -149,12 +149,12 @@ namespace DasmLibrary
 					while ((Get1B(pc + cnt++) & 0x80) == 0) ;
 					if (workTable.ContainsKey(pc))
 					{
-						workTable[pc].Type = 2;
+						workTable[pc].Type = (int)DasmLib.DataType.String;
 						workTable[pc].Bytes = cnt;
 					}
 					else
 					{
-						workTable.Add(pc, new DasmLib.Work(2, cnt));
+						workTable.Add(pc, new DasmLib.Work((int)DasmLib.DataType.String, cnt));
 					}
 				}
 				else

@@ -141,9 +141,9 @@ namespace Asm09win
             // Extensions come from settings split on ';', with empty entries dropped; an empty
             // list falls back to *.bin.
             string[] exts = Asm09win.Properties.Settings.Default.BinaryExtension.ToLower().Split(new char[] {';'}, StringSplitOptions.RemoveEmptyEntries);
-            // Modes 2 and 3 are cast to Asm80Lib to read Relocatable, so asm must be of that type
+            // I8080 and Z80 modes are cast to Asm80Lib to read Relocatable, so asm must be of that type
             // in those modes.
-            if ((asm.AsmMode == 2) || (asm.AsmMode == 3))
+            if ((asm.AsmMode == AsmLib.I8080) || (asm.AsmMode == AsmLib.Z80))
             {
                 if (((Asm80Lib)asm).Relocatable)
                 {
@@ -191,8 +191,8 @@ namespace Asm09win
             dlg.ShowHelp = true;
             switch (asm.AsmMode)
             {
-                case 2:
-                case 3:
+                case AsmLib.I8080:
+                case AsmLib.Z80:
                     // Filter indexes are 1-based: 1 is S-record, 2 is Intel HEX and 3 is the
                     // binary or relocatable mask, so mode 2 or 3 preselects HEX, or the third
                     // entry when relocatable.
@@ -238,8 +238,8 @@ namespace Asm09win
             string hex = ((ushort)n).ToString("X4");
             switch (asm.AsmMode)
             {
-                case 2:
-                case 3:
+                case AsmLib.I8080:
+                case AsmLib.Z80:
                     // For 8080 and Z80 modes, a leading 0 is added when the first digit is a
                     // letter so the number cannot be read as a symbol, e.g. 0xC000 gives 0C000H
                     // and 0x1234 gives 1234H.

@@ -188,20 +188,20 @@ namespace Dasm09win
         /// <param name="e">包含情報</param>
         private void mnuEditWork_Click(object sender, EventArgs e)
         {
-            // The work area starts at the lower end of the selection and covers bytes bytes. Type
-            // 2 and Auto false are stored on a new or existing entry.
+            // The work area starts at the lower end of the selection and covers bytes bytes. A
+            // string area with Auto false is stored on a new or existing entry.
             int addr = (curAddr < selectStartAddr) ? curAddr : selectStartAddr;
             if (bytes > 0)
             {
                 if (main.WorkTable.ContainsKey(addr))
                 {
-                    main.WorkTable[addr].Type = 2;
+                    main.WorkTable[addr].Type = (int)DasmLibrary.DasmLib.DataType.String;
                     main.WorkTable[addr].Bytes = bytes;
                     main.WorkTable[addr].Auto = false;
                 }
                 else
                 {
-                    main.WorkTable.Add(addr, new DasmLibrary.DasmLib.Work(2, bytes, false));
+                    main.WorkTable.Add(addr, new DasmLibrary.DasmLib.Work((int)DasmLibrary.DasmLib.DataType.String, bytes, false));
                 }
                 // As with the main window's work dialog, the definition file now has changes to save.
                 main.IsUpdDef = true;

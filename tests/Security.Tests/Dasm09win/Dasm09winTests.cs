@@ -264,7 +264,7 @@ namespace Security.Tests
 
             var clear = Get<ToolStripMenuItem>(main, "mnuEditClearWork");
             Assert.Contains(clear, Get<ToolStripMenuItem>(main, "mnuEdit").DropDownItems.Cast<ToolStripItem>());
-            Get<Dictionary<int, DasmLib.Work>>(main, "work")[0x100E] = new DasmLib.Work(2, 5, false);
+            Get<Dictionary<int, DasmLib.Work>>(main, "work")[0x100E] = new DasmLib.Work((int)DasmLib.DataType.String, 5, false);
             Set(main, "CurAddr", 0x100E);
             clear.PerformClick();
             Assert.False(Get<Dictionary<int, DasmLib.Work>>(main, "work").ContainsKey(0x100E));
