@@ -29,7 +29,7 @@ namespace Asm09win
             main.CancelToken = main.Cancel.Token;
             // Assembly runs on a pool thread; the callbacks go back to the UI thread through
             // Invoke in Assemble.
-            Task.Factory.StartNew(() => { Assemble(this, FinishProcess, ThrowException); }, main.CancelToken);
+            Task.Factory.StartNew(() => { Assemble(this, FinishProcess, ShowException); }, main.CancelToken);
         }
         private void btnCancel_Click(object sender, EventArgs e)
         {
@@ -46,7 +46,7 @@ namespace Asm09win
             DialogResult = DialogResult.OK;
             Close();
         }
-        private void ThrowException(Exception ex)
+        private void ShowException(Exception ex)
         {
             MessageBox.Show(this, ex.Message, "PROGRAM ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
             Close();

@@ -255,8 +255,8 @@ namespace Asm09win
         {
             string tabn = "";
             int line = 0;
-            bool undef80 = Asm09win.Properties.Settings.Default.Undefined09;
-            bool undefz80 = Asm09win.Properties.Settings.Default.Undefined80;
+            bool undef09 = Asm09win.Properties.Settings.Default.Undefined09;
+            bool undef80 = Asm09win.Properties.Settings.Default.Undefined80;
 
             //リスト
             DataTable table = new DataTable();
@@ -300,11 +300,11 @@ namespace Asm09win
                         // Unknown modes are lexed as MC6809.
                         switch (tab.Edit.EditMode)
                         {
-                            case EditMode.MC6809: lex = new Lex09(false, undef80, false); break;
-                            case EditMode.OS9: lex = new Lex09(true, undef80, false); break;
+                            case EditMode.MC6809: lex = new Lex09(false, undef09, false); break;
+                            case EditMode.OS9: lex = new Lex09(true, undef09, false); break;
                             case EditMode.I8080: lex = new Lex80(false, false); break;
-                            case EditMode.Z80: lex = new Lex80(true, undefz80); break;
-                            default: lex = new Lex09(false, undef80, false); break;
+                            case EditMode.Z80: lex = new Lex80(true, undef80); break;
+                            default: lex = new Lex09(false, undef09, false); break;
                         }
 
                         string s = tab.Edit.GetPhysicalText(key.X);

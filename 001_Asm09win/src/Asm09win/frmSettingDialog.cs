@@ -643,13 +643,13 @@ namespace Asm09win
         {
             // Every public static property of Color is a named colour, so the names here
             // round-trip through Color.FromName and match colors[i].Name on load.
-            string[] colors = typeof(Color)
+            string[] colorNames = typeof(Color)
                 .GetProperties(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
                 .Select(propertyInfo => Color.FromName(propertyInfo.Name))
-                .Select(s => s.Name)
+                .Select(color => color.Name)
                 .ToArray();
 
-            cmbColor.Items.AddRange(colors);
+            cmbColor.Items.AddRange(colorNames);
         }
 
         /// <summary>フォント変更に共通するフォント選択ダイアログの設定。</summary>

@@ -210,7 +210,7 @@ namespace Common
             Array.Resize<TextLine>(ref TextIndex, LineCount);
 
             TextIndex[0].Start = TextIndex[0].Line = TextIndex[0].Length = 0;
-            TextIndex[0].Eof = false;
+            TextIndex[0].HasNewline = false;
 
             FileIndex[0].Start = FileIndex[0].Length = 0;
 
@@ -265,7 +265,7 @@ namespace Common
                 if (!a.Equals('\x0f'))
                 {
                     TextIndex[t].Length = p - TextIndex[t].Start;
-                    TextIndex[t].Eof = c.Equals('\n');
+                    TextIndex[t].HasNewline = c.Equals('\n');
 
                     // Width only ever grows to the widest display line measured; it is never
                     // reset.
@@ -285,7 +285,7 @@ namespace Common
 
                     TextIndex[t].Length = 0;
                     FileIndex[f].Length = 0;
-                    TextIndex[t].Eof = false;
+                    TextIndex[t].HasNewline = false;
                 }
                 else
                 {

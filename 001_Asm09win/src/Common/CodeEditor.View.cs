@@ -455,7 +455,7 @@ namespace Common
 
                 // 改行/EOF
                 x = x0 + (col - left) * cw;
-                if (l.Eof)
+                if (l.HasNewline)
                 {
                     if (LineEnd(t) >= sel.Start && LineEnd(t) < sel.End)
                     {

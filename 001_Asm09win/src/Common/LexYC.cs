@@ -112,7 +112,7 @@ namespace Common
                 if (ci < text.Length && (text[ci] == '"' || text[ci] == '\''))
                 {
                     // 文字列
-                    char ESC = text[ci];
+                    char quote = text[ci];
                     code.CharColor[ci++] = COLOR.String;
                     top = false;
                     // A string or character literal never spans lines; an unclosed quote is
@@ -120,7 +120,7 @@ namespace Common
                     while (ci < text.Length && text[ci] != '\n')
                     {
                         code.CharColor[ci] = COLOR.String;
-                        if (text[ci++] == ESC)
+                        if (text[ci++] == quote)
                             break;
                     }
                     continue;

@@ -15,7 +15,7 @@ namespace Common
     {
         public int Start;
         public int Length;
-        public bool Eof;
+        public bool HasNewline;
         public int Line;
     }
 }

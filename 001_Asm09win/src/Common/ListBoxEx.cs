@@ -69,13 +69,13 @@ namespace Common
             {
                 case Keys.Return:
                 case Keys.Tab:
-                    string an = Items[SelectedIndex].ToString();
+                    string item = Items[SelectedIndex].ToString();
 					Visible = false;
                     // Only the untyped rest of the word is inserted; the final character of the
                     // item is its colour and is left out.
-                    Code.Insert(an.Substring(Label.Length, an.Length-Label.Length-1));
-                    if (Csr + an.Length - 1 <= Code.ScreenText.Length)
-                        Code.ScreenText = Code.ScreenText.Remove(Csr, an.Length - 1).Insert(Csr, an.Substring(0, an.Length - 1));
+                    Code.Insert(item.Substring(Label.Length, item.Length-Label.Length-1));
+                    if (Csr + item.Length - 1 <= Code.ScreenText.Length)
+                        Code.ScreenText = Code.ScreenText.Remove(Csr, item.Length - 1).Insert(Csr, item.Substring(0, item.Length - 1));
 					Code.Focus();
                     break;
                 case Keys.Back:
