@@ -313,7 +313,7 @@ namespace Common {
         void WM_HSCROLL_Proc(Message message)
         {
             //wParamの上位2バイト
-            short wParam = HiWord((long)message.WParam);
+            short hiWord = HiWord((long)message.WParam);
             //wParamの下位2バイト
             short loWord = LoWord((long)message.WParam);
 
@@ -366,7 +366,7 @@ namespace Common {
             }
             if (onScroll != null)
             {
-                ScrollEventArgs e = new ScrollEventArgs(type, (int)wParam, ScrollOrientation.HorizontalScroll);
+                ScrollEventArgs e = new ScrollEventArgs(type, hiWord, ScrollOrientation.HorizontalScroll);
                 onScroll.Invoke(this, e);
 
             }
@@ -379,7 +379,7 @@ namespace Common {
         void WM_VSCROLL_Proc(Message message)
         {
             //wParamの上位2バイト
-            short wParam = HiWord((long)message.WParam);
+            short hiWord = HiWord((long)message.WParam);
             //wParamの下位2バイト
             short loWord = LoWord((long)message.WParam);
 
@@ -429,7 +429,7 @@ namespace Common {
             }
             if (onScroll != null)
             {
-                ScrollEventArgs e = new ScrollEventArgs(type, (int)wParam, ScrollOrientation.VerticalScroll);
+                ScrollEventArgs e = new ScrollEventArgs(type, hiWord, ScrollOrientation.VerticalScroll);
                 onScroll.Invoke(this, e);
 
             }

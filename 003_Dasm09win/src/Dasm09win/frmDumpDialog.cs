@@ -293,14 +293,14 @@ namespace Dasm09win
             if (findDlg == null || findDlg.IsDisposed)
             {
                 int idx = (curAddr < selectStartAddr) ? curAddr : selectStartAddr;
-                string list = "";
+                string hexText = "";
                 for (int i = 0; i < bytes; i++)
                 {
-                    list += obj[idx - startAddr + i].ToString("X2") + " ";
+                    hexText += obj[idx - startAddr + i].ToString("X2") + " ";
                 }
                 // The selected bytes become the search text. Searching starts one byte past the
                 // selection, so "next" does not find the selection itself.
-                find = new Find(SearchBinary, list, idx - startAddr + ((bytes > 0) ? 1 : 0));
+                find = new Find(SearchBinary, hexText, idx - startAddr + ((bytes > 0) ? 1 : 0));
                 findDlg = new frmFindDialog(find);
                 findDlg.Top = ((Cursor.Position.Y - findDlg.Height) > 0)
                     ? (Cursor.Position.Y - findDlg.Height) : 0;

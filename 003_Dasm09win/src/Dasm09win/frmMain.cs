@@ -780,10 +780,10 @@ namespace Dasm09win
             {
                 this.dumpDlg = new frmDumpDialog(this, this.dasm.Code, this.StartAddr, this.EntryAddr, this.dasm.DasmList[this.txtMain.Line].Address, this.dasm.DasmList[this.txtMain.Line].Bytes);
 
-                Screen corn = Screen.FromControl(this);
+                Screen screen = Screen.FromControl(this);
 
-                int desktopHeight = corn.Bounds.Height;
-                int desktopWidth = corn.Bounds.Width;
+                int desktopHeight = screen.Bounds.Height;
+                int desktopWidth = screen.Bounds.Width;
                 Point anchor = Properties.Settings.Default.DumpPos;
                 int dlgX = this.Left + anchor.X;
                 int dlgY = this.Top + anchor.Y;

@@ -94,11 +94,11 @@ namespace Dasm09win
 			#region Config.supにキャッシュを登録する
 			Properties.Settings.Default["IsLoadDef"]     = ckbAutoLoad.Checked;
 			Properties.Settings.Default["IsUndef"]       = ckbUndef.Checked;
-			int workWidth;
+			int autoWorkCount;
 			// A blank or non-numeric entry leaves the stored value unchanged instead of writing
 			// zero. No range check is made, so negative or zero counts are saved as typed.
-			if (int.TryParse(txtAutoWork.Text.Trim(), out workWidth)) {
-				Properties.Settings.Default["AutoWorkCount"] = workWidth;
+			if (int.TryParse(txtAutoWork.Text.Trim(), out autoWorkCount)) {
+				Properties.Settings.Default["AutoWorkCount"] = autoWorkCount;
 			}
 			
 			Properties.Settings.Default["IsOffset"]      = ckbOffset.Checked;
@@ -124,10 +124,10 @@ namespace Dasm09win
 			Properties.Settings.Default["WorkFont"]      = workfont;
 			Properties.Settings.Default["CommentFont"]   = commentfont;
 			
-			int maxWidth;
+			int maxWorkLine;
 			// As with AutoWorkCount, unparsable text keeps the previous MaxWorkLine.
-			if (int.TryParse(txtMaxWork.Text.Trim(), out maxWidth)) {
-				Properties.Settings.Default["MaxWorkLine"]   = maxWidth;
+			if (int.TryParse(txtMaxWork.Text.Trim(), out maxWorkLine)) {
+				Properties.Settings.Default["MaxWorkLine"]   = maxWorkLine;
 			}
 			
 			int listwidth;
