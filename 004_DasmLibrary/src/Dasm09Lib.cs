@@ -454,13 +454,12 @@ namespace DasmLibrary
 								Registers();
 								break;
 							case Addressing.BitDir:							// Bit,<dir
-								int addr;
-								addr = Get1B(pc + 2);
+								int post = Get1B(pc + 2);
 								// Bit-operation postbyte: bits 7–6 select CC/A/B, bits 5–3 the
 								// source bit and bits 2–0 the destination bit. For example, 0x4B
 								// gives A,1,3.
-								operand = GetBitReg(addr) + "," + ((addr & 0x38) >> 3) + "," + (addr & 0x07) + ",";
-								addr = Get1B(pc + 3);
+								operand = GetBitReg(post) + "," + ((post & 0x38) >> 3) + "," + (post & 0x07) + ",";
+								int addr = Get1B(pc + 3);
 								if (!directLabel.Contains(addr))
 								{
 									directLabel.Add(addr);
@@ -583,8 +582,8 @@ namespace DasmLibrary
 			{
 				// The 8-bit PC-relative target counts from the end of the instruction, which is pc
 				// + bytes + 1, plus a signed byte.
-				int net = pc + bytes + 1 + (sbyte)Get1B(pc + bytes);
-				operand = (IsOffset ? "<" : "") + Indirect(post, GetLabel(net) + "," + GetReg("PCR"));
+				int adr = pc + bytes + 1 + (sbyte)Get1B(pc + bytes);
+				operand = (IsOffset ? "<" : "") + Indirect(post, GetLabel(adr) + "," + GetReg("PCR"));
 				bytes++;
 			}
 			else if ((post & 0x0f) == 0x0d)											// post1101 2byte,PC

@@ -785,8 +785,8 @@ namespace DasmLibrary
                                 // The relative target is taken from the address after the 2-byte
                                 // instruction. For example, JR at 0x1000 with offset 0xFE (-2)
                                 // gives 0x1000.
-                                int src = pc + 2 + (sbyte)Get1B(a);
-                                operand = operand.Replace("%e", GetLabel(src));
+                                int target = pc + 2 + (sbyte)Get1B(a);
+                                operand = operand.Replace("%e", GetLabel(target));
                                 break;
                             case 0xDD36: case 0xFD36:
                                 string d = IntelHex2(Get1B(a));
@@ -794,8 +794,8 @@ namespace DasmLibrary
                                 operand = operand.Replace("%d", d).Replace("%n", n);
                                 break;
                             case 0xDDCB: case 0xFDCB:
-                                int ddd = Get1B(a), b = Get1B(a + 1), rrr = b & 0x07;
-                                operand = operand.Replace("%d", IntelHex2(Get1B(a)));
+                                int disp = Get1B(a), b = Get1B(a + 1), rrr = b & 0x07;
+                                operand = operand.Replace("%d", IntelHex2(disp));
                                 // With undocumented codes enabled, the register field is forced to
                                 // (IX+d), so RLC (IX+d),r forms decode as the base op, and the
                                 // register is appended below when rrr is not 6.

@@ -170,15 +170,15 @@ namespace DasmLibrary
                                     break;
                                 case 5:
                                 {
-                                    var i = GetAF();
-                                    AddList("* Common size : " + GetBF() + " = " + i);
+                                    var aField = GetAF();
+                                    AddList("* Common size : " + GetBF() + " = " + aField);
                                     break;
                                 }
                                 case 6:
                                 {
-                                    var i = GetAF(out int next);
+                                    var aField = GetAF(out int next);
                                     var name = GetBF();
-                                    AddList("* Chain external : " + name + " = " + i);
+                                    AddList("* Chain external : " + name + " = " + aField);
                                     AddList("EXT", xLBL.ToString() + name + xBAC);
                                     // The chain is walked only in pass 0. Each link is a
                                     // little-endian word in the buffered code at the referencing
@@ -195,9 +195,9 @@ namespace DasmLibrary
                                 }
                                 case 7:
                                 {
-                                    var i = GetAF(out int entry);
+                                    var aField = GetAF(out int entry);
                                     var name = GetBF();
-                                    AddList("* Entry point : " + name + " = " + i);
+                                    AddList("* Entry point : " + name + " = " + aField);
                                     // An entry point replaces any existing label at that address
                                     // with the symbol name.
                                     if (labelTable.ContainsKey(entry))
@@ -207,8 +207,8 @@ namespace DasmLibrary
                                 }
                                 case 8:
                                 {
-                                    var i = GetAF();
-                                    AddList("* External-offset : " + GetBF() + " = " + i);
+                                    var aField = GetAF();
+                                    AddList("* External-offset : " + GetBF() + " = " + aField);
                                     break;
                                 }
                                 case 9:
@@ -219,12 +219,12 @@ namespace DasmLibrary
                                     break;
                                 case 11:
                                 {
-                                    var i = GetAF();
-                                    AddList("* Loading location counter : " + i);
+                                    var aField = GetAF();
+                                    AddList("* Loading location counter : " + aField);
                                     // The hex address is read back from the text that GetAF
                                     // formats, so the first 4 characters are the address and the
                                     // segment suffix is dropped.
-                                    start = pc = int.Parse(i.Substring(0, 4),
+                                    start = pc = int.Parse(aField.Substring(0, 4),
                                         System.Globalization.NumberStyles.HexNumber);
                                     if (Start == -1) Start = start;
                                     break;
@@ -237,9 +237,9 @@ namespace DasmLibrary
                                     break;
                                 case 14:
                                 {
-                                    var i = GetAF();
-                                    AddList("* End program : " + i);
-                                    Entry = int.Parse(i.Substring(0, 4),
+                                    var aField = GetAF();
+                                    AddList("* End program : " + aField);
+                                    Entry = int.Parse(aField.Substring(0, 4),
                                         System.Globalization.NumberStyles.HexNumber);
                                     // Forcing pos to the end of the stream stops the loop after
                                     // the end-program record, so any trailing padding bits are
