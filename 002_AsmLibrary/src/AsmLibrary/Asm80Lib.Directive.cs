@@ -832,7 +832,7 @@ namespace AsmLibrary
         private void WriteAsmList(Dictionary<int, Binary> obj, int pc, bool ismacro)
         {
             string label = GetLocalLabel(Label);
-            string addr = "";
+            string listLine = "";
 
             bool err = false;
             if (Opcode.StartsWith("$"))
@@ -882,15 +882,15 @@ namespace AsmLibrary
                         {
                             // LabelTable is looked up with the local-qualified name, matching the
                             // key used when the label was stored.
-                            addr = string.Format("{0}{1}{2}", COLOR.Addr, ((UInt16)LabelTable[label].Address).ToString("X4"), COLOR.Fore);
-                            addr = string.Format("{0,-23}{1,-10}{2}", LineNo, addr, com);
-                            AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+                            listLine = string.Format("{0}{1}{2}", COLOR.Addr, ((UInt16)LabelTable[label].Address).ToString("X4"), COLOR.Fore);
+                            listLine = string.Format("{0,-23}{1,-10}{2}", LineNo, listLine, com);
+                            AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
                         }
                         else
                         {
-                            addr = string.Format("{0}{1}{2}", COLOR.Addr, "0000", COLOR.Fore);
-                            addr = string.Format("{0,-23}{1,-10}{2}", LineNo, addr, com);
-                            AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+                            listLine = string.Format("{0}{1}{2}", COLOR.Addr, "0000", COLOR.Fore);
+                            listLine = string.Format("{0,-23}{1,-10}{2}", LineNo, listLine, com);
+                            AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
                         }
                         return;
                     }
@@ -902,20 +902,20 @@ namespace AsmLibrary
                         text = new string(' ', 10);
                         // For DS, the listed length is the PC advance since the line began, shown
                         // in hex.
-                        addr = string.Format("{0}  {1}{2}{3}", LineNo, COLOR.Addr + ((UInt16)pc).ToString("X4") + COLOR.Fore, text, ((Int16)(PC - pc)).ToString("X4"));
-                        addr = string.Format("{0}    {1}", addr, com);
-                        AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+                        listLine = string.Format("{0}  {1}{2}{3}", LineNo, COLOR.Addr + ((UInt16)pc).ToString("X4") + COLOR.Fore, text, ((Int16)(PC - pc)).ToString("X4"));
+                        listLine = string.Format("{0}    {1}", listLine, com);
+                        AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
                         return;
                     }
                 }
                 else
                 {
-                    addr = LineNo + 'M' + new string(' ', 23) + com;
-                    AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+                    listLine = LineNo + 'M' + new string(' ', 23) + com;
+                    AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
                     return;
                 }
-                addr = LineNo + new string(' ', 24) + com;
-                AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+                listLine = LineNo + new string(' ', 24) + com;
+                AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
                 return;
             }
             List<string> listofcode = new List<string>();
@@ -952,13 +952,13 @@ namespace AsmLibrary
                             }
                             if (i == 0)
                             {
-                                addr = string.Format("{0}  {1}{2} {3}", LineNo, COLOR.Addr + ((UInt16)pc).ToString("X4") + COLOR.Fore, text, com);
-                                AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+                                listLine = string.Format("{0}  {1}{2} {3}", LineNo, COLOR.Addr + ((UInt16)pc).ToString("X4") + COLOR.Fore, text, com);
+                                AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
                             }
                             else
                             {
-                                addr = string.Format("{0,11}{1}", COLOR.Addr + ((UInt16)(pc + i)).ToString("X4") + COLOR.Fore, text);
-                                AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+                                listLine = string.Format("{0,11}{1}", COLOR.Addr + ((UInt16)(pc + i)).ToString("X4") + COLOR.Fore, text);
+                                AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
                             }
                         }
                         break;
@@ -979,13 +979,13 @@ namespace AsmLibrary
                             }
                             if (i == 0)
                             {
-                                addr = string.Format("{0}  {1}{2} {3}", LineNo, COLOR.Addr + ((UInt16)pc).ToString("X4") + COLOR.Fore, text, com);
-                                AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+                                listLine = string.Format("{0}  {1}{2} {3}", LineNo, COLOR.Addr + ((UInt16)pc).ToString("X4") + COLOR.Fore, text, com);
+                                AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
                             }
                             else
                             {
-                                addr = string.Format("       {0}{1}", COLOR.Addr + ((UInt16)(pc + i)).ToString("X4") + COLOR.Fore, text);
-                                AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+                                listLine = string.Format("       {0}{1}", COLOR.Addr + ((UInt16)(pc + i)).ToString("X4") + COLOR.Fore, text);
+                                AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
                             }
                         }
                         break;
@@ -1027,8 +1027,8 @@ namespace AsmLibrary
                     text += string.Format("{0,-5}{1} {2}{3}{4,-4}", listofcode[0], listofcode[1], listofcode[2], listofcode[3], SegMark(listofseg[2]));
                 }
             }
-            addr = LineNo + "  " + COLOR.Addr + ((short)pc).ToString("X4") + COLOR.Fore + text + com;
-            AsmList.Add(new KeyValuePair<int, string>(LKey, addr));
+            listLine = LineNo + "  " + COLOR.Addr + ((short)pc).ToString("X4") + COLOR.Fore + text + com;
+            AsmList.Add(new KeyValuePair<int, string>(LKey, listLine));
             return;
         }
 
