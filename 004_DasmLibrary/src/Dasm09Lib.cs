@@ -1102,7 +1102,7 @@ namespace DasmLibrary
 
 			// Addresses are reduced to 16 bits, so branch targets that wrap are labelled within
 			// 0000–FFFF.
-			addr = (int)(addr & 0xffff);
+			addr &= 0xffff;
 			if (labelTable.ContainsKey(addr))
 				return COLOR.xLBL + labelTable[addr].Name + COLOR.xBAC;
 

@@ -239,8 +239,7 @@ namespace Common
                 // throws KeyNotFoundException.
                 g.DrawString(s, font, PaintBrush[c], rec2);
 
-                StringFormat sf = new StringFormat();
-                sf = StringFormat.GenericTypographic;
+                StringFormat sf = StringFormat.GenericTypographic;
                 sf.FormatFlags = StringFormatFlags.MeasureTrailingSpaces;
 
                 // Typographic format with trailing spaces counted, so runs of expanded tab spaces

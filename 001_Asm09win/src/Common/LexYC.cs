@@ -552,10 +552,9 @@ namespace Common
             string s = GetToken(code.Text, i);
             if (s.Equals("*"))
             {
-                string token = code.Text;
                 // After '*' the index moves past it, so Index points at the name and not at the
                 // star.
-                s= GetToken(token, ++i);
+                s= GetToken(code.Text, ++i);
             }
             if (s.Equals("") || !IsLabelTopChar(s[0]))
                 return id;

@@ -3100,7 +3100,7 @@ namespace AsmLibrary
             if (Operand.Contains(","))
             {
                 fname = Operand.ToString().Substring(0, Operand.ToString().IndexOf(","));
-                prefix = Operand.ToString().Substring(Operand.ToString().ToString().IndexOf(",") + 1);
+                prefix = Operand.ToString().Substring(Operand.ToString().IndexOf(",") + 1);
             }
             try
             {

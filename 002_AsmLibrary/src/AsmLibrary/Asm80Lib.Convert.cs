@@ -301,7 +301,7 @@ namespace AsmLibrary {
 				this.Opcode = "LD";
 				return;
 			}
-			if ( this.IsReg( operands[0].ToString( ) ) >= 0 && operands[1].ToUpper( ).Equals( "M" ) ) {
+			if ( this.IsReg( operands[0] ) >= 0 && operands[1].ToUpper( ).Equals( "M" ) ) {
 				this.Opcode = "LD";
 				// In 8080 syntax M is the byte addressed by HL, so it is written as (HL).
 				this.operand = operands[0] + ",(HL)";

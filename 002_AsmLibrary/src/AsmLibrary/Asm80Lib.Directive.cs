@@ -358,7 +358,7 @@ namespace AsmLibrary
                     AddErrorInfo(ERROR, オペランド不正, string.Format(AsmMsg.IllegalOperand, Operand.ToString()));
                     return;
                 }
-                if (LABEL.ToString().Contains(","))
+                if (LABEL.Contains(","))
                 {
                     AddErrorInfo(ERROR, ラベル不正, string.Format(AsmMsg.IllegalLabelName, token.ToString()));
                     IsFatal = true;

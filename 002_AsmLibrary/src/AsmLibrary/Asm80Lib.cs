@@ -937,7 +937,7 @@ namespace AsmLibrary
                         // A multi-character constant packs its last byte high and the one before
                         // it low, so "AB" gives 'B'*256+'A'; a single character gives its own
                         // byte. An empty string throws and is reported as a formula error.
-                        val.Value = (bin.Length > 1) ? (int)(bin[bin.Length - 1] * 256 + bin[bin.Length - 2]) : bin[bin.Length - 1];
+                        val.Value = (bin.Length > 1) ? bin[bin.Length - 1] * 256 + bin[bin.Length - 2] : bin[bin.Length - 1];
                         val.Segment = Segment.Aseg;
                     }
                     catch (Exception)

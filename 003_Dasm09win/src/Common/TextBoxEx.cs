@@ -165,9 +165,7 @@ namespace Common {
             get
             {
                 // スクロール位置を取得します。
-                Point point = new Point(GetScrollPos(this.Handle, SB_HORZ), GetScrollPos(this.Handle, SB_VERT));
-
-                return point;
+                return new Point(GetScrollPos(this.Handle, SB_HORZ), GetScrollPos(this.Handle, SB_VERT));
             }
             set
             {
@@ -191,9 +189,7 @@ namespace Common {
             get
             {
                 // 行頭を取得します。
-                int pos = this.GetFirstCharIndexOfCurrentLine();
-
-                return pos;
+                return this.GetFirstCharIndexOfCurrentLine();
             }
         }
 
@@ -250,7 +246,7 @@ namespace Common {
         }
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == (int)WM_PAINT)
+            if (m.Msg == WM_PAINT)
             {
                 // Invalidating the whole client area before the base paint makes the previous
                 // caret-line overlay get painted over, so no stale band is left behind.
@@ -590,8 +586,7 @@ namespace Common {
             if (key < 32 || key > 128 || ReadOnly)
                 return;
 
-            string s = e.KeyChar.ToString ();
-            this.SelectedText = s;
+            this.SelectedText = e.KeyChar.ToString ();
 
             base.OnKeyPress (e);
         }
@@ -791,10 +786,9 @@ namespace Common {
         }
 
         public void Paste() {
-            string clipboardText = Clipboard.GetText ();
             // Pasting is one recorded replacement of the selection, so a single Undo removes the
             // whole paste.
-            this.SelectedText = clipboardText;
+            this.SelectedText = Clipboard.GetText ();
         }
 
         protected override void OnTextChanged(EventArgs e) {

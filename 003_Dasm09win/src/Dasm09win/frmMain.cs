@@ -965,8 +965,7 @@ namespace Dasm09win
                     length = this.dasm.DasmList[end].Address - this.dasm.DasmList[start].Address + this.dasm.DasmList[end].Bytes;
                     start = this.dasm.DasmList[start].Address;
                     end = this.dasm.DasmList[end].Address + this.dasm.DasmList[end].Bytes - 1;
-                    string buf = string.Format(DasmMsg.SelectAddr + " : {0} - {1} ({2}" + DasmMsg.Bytes + ")", start.ToString("X4"), end.ToString("X4"), length);
-                    this.stsMessage.Text = buf;
+                    this.stsMessage.Text = string.Format(DasmMsg.SelectAddr + " : {0} - {1} ({2}" + DasmMsg.Bytes + ")", start.ToString("X4"), end.ToString("X4"), length);
                     if (this.dumpDlg != null && !this.dumpDlg.IsDisposed)
                     {
                         this.dumpDlg.MoveToCurrent(this.dasm.Code, start, length);
