@@ -336,7 +336,6 @@ namespace Security.Tests
                 var list = Assert.Single(Dock(m).Contents.OfType<frmDockList>());
                 var grid = Get<DataGridView>(list, "dgvList");
                 Assert.Equal(2, grid.Rows.Count);
-                // The hidden column carries the table's offset column.
                 // Every grid column binds to a column of the table, the hidden offset one too.
                 Assert.All(grid.Columns.Cast<DataGridViewColumn>(), c => Assert.Contains(c.DataPropertyName, ((DataTable)grid.DataSource).Columns.Cast<DataColumn>().Select(t => t.ColumnName)));
                 // The File and Line columns show the row's values under Mono too.
