@@ -102,10 +102,10 @@ namespace Security.Tests
             return main;
         }
 
-        string File(string name, byte[] data)
+        string WriteFile(string name, byte[] data)
         {
             string path = Path.Combine(dir, name);
-            System.IO.File.WriteAllBytes(path, data);
+            File.WriteAllBytes(path, data);
             return path;
         }
 
@@ -140,7 +140,7 @@ namespace Security.Tests
             string s19 = Path.Combine(dir, "prog.s19"), hex = Path.Combine(dir, "prog.hex");
             Common.FileUtility.WriteMotorolaS(s19, code, 0x1000, 0x1000, "PROG");
             Common.FileUtility.WriteIntelHex(hex, Prog80, 0x100, 0x100);
-            string bin = File("prog.bin", code);
+            string bin = WriteFile("prog.bin", code);
 
             var args = new object[] { bin, null, 0, 0 };
             Assert.Equal(4, CallStatic("Dasm09win.CommonCode", "GetBinaryType", args));
@@ -188,18 +188,18 @@ namespace Security.Tests
         public void ListsEachKindWithViewSwitchesAndSettings()
         {
             frmMain main = NewMain();
-            Open(main, File("os9.bin", Hex("87 CD 00 16 00 0D 11 81 00 00 0F 01 00 41 C2 10 3F 06 39 AA BB CC")), Binary("rdbOs9", 0));
+            Open(main, WriteFile("os9.bin", Hex("87 CD 00 16 00 0D 11 81 00 00 0F 01 00 41 C2 10 3F 06 39 AA BB CC")), Binary("rdbOs9", 0));
             Assert.Contains("OS9 $06", Listing(main));
             var txt = Get<RichTextBox>(main, "txtMain");
             Assert.DoesNotContain(txt.Text, c => c >= '\x10' && c <= '\x17');
             txt.Select(0, 1);
             Assert.Equal(Color.Sienna.ToArgb(), txt.SelectionColor.ToArgb());
 
-            Open(main, File("t.rel", Rel), Binary("rdbRel", 0));
+            Open(main, WriteFile("t.rel", Rel), Binary("rdbRel", 0));
             Assert.Contains("CALL PRINT ;CSEG", Listing(main));
             Assert.Equal(0x100, Get<int>(main, "StartAddr"));
 
-            Open(main, File("p.com", Prog80), Binary("rdb80", 0x100));
+            Open(main, WriteFile("p.com", Prog80), Binary("rdb80", 0x100));
             Assert.Contains("MVI A,41H", Listing(main));
             Click(main, "mnuViewZ80_Click");
             Assert.Equal(DasmLib.BinType.Z80A, Get<DasmLib.BinType>(main, "binType"));
@@ -208,7 +208,7 @@ namespace Security.Tests
             Click(main, "mnuViewAddress_Click");
             Assert.DoesNotContain("3E 41", Listing(main));
 
-            Open(main, File("q.bin", Hex("CD 01 02 03 04 39")), Binary("rdb6809", 0x2000));
+            Open(main, WriteFile("q.bin", Hex("CD 01 02 03 04 39")), Binary("rdb6809", 0x2000));
             Assert.DoesNotContain("LDQ", Listing(main));
             using (Answer(f => { Get<CheckBox>(f, "ckb6309").Checked = true; Click(f, "btnOK_Click"); }))
                 Click(main, "mnuOtherSetting_Click");
@@ -236,11 +236,11 @@ namespace Security.Tests
         public void SavesListingAndDefinitionFile()
         {
             frmMain main = NewMain();
-            string bin = File("prog.bin", Prog09());
+            string bin = WriteFile("prog.bin", Prog09());
             Open(main, bin, Binary("rdb6809", 0x1000));
             string txt = Path.Combine(dir, "prog.txt");
             using (Answer(FileName(txt))) Click(main, "mnuFileSave_Click");
-            string[] lines = System.IO.File.ReadAllLines(txt, System.Text.Encoding.GetEncoding(932));
+            string[] lines = File.ReadAllLines(txt, System.Text.Encoding.GetEncoding(932));
             Assert.Equal(Get<DasmLib>(main, "dasm").DasmList.Length, lines.Length);
             Assert.Contains("100A 26 F7 BNE L1003", lines.Select(l => Regex.Replace(l, " +", " ")));
 
@@ -250,7 +250,7 @@ namespace Security.Tests
             string def = Path.Combine(dir, "prog.def");
             using (Answer(FileName(def))) Click(main, "mnuFileWriteDef_Click");
             Assert.False(Get<bool>(main, "IsUpdDef"));
-            Assert.Contains("100C,HANG,False", System.IO.File.ReadAllLines(def));
+            Assert.Contains("100C,HANG,False", File.ReadAllLines(def));
 
             Open(main, bin, Binary("rdb6809", 0x1000));
             Assert.DoesNotContain("HANG", Listing(main));
@@ -278,7 +278,7 @@ namespace Security.Tests
         public void MovesToAddressTopAndEnd()
         {
             frmMain main = NewMain();
-            Open(main, File("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
+            Open(main, WriteFile("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
             using (Answer(f => { Get<NumericUpDown>(f, "numAddr").Value = 0x100B; Click(f, "btnOK_Click"); }))
                 Click(main, "mnuSearchAddress_Click");
             Assert.Equal(0x100A, Get<int>(main, "CurAddr"));
@@ -297,7 +297,7 @@ namespace Security.Tests
         {
             frmMain main = NewMain();
             byte[] image = Prog09().Concat(new byte[257]).Take(257).ToArray();
-            Open(main, File("big.bin", image), Binary("rdb6809", 0x1000));
+            Open(main, WriteFile("big.bin", image), Binary("rdb6809", 0x1000));
             Click(main, "mnuViewDump_Click");
             var dump = Get<frmDumpDialog>(main, "dumpDlg");
             var txt = Get<RichTextBox>(main, "txtMain");
@@ -325,7 +325,7 @@ namespace Security.Tests
 
             string list = Path.Combine(dir, "dump.txt"), s19 = Path.Combine(dir, "dump.s19");
             using (Answer(FileName(list))) Click(dump, "MnuFileSaveList_Click");
-            Assert.Contains(System.IO.File.ReadAllLines(list), l => l.StartsWith("1100  00"));
+            Assert.Contains(File.ReadAllLines(list), l => l.StartsWith("1100  00"));
             using (Answer(FileName(s19, 2))) Click(dump, "MnuFileSaveBin_Click");
             Assert.Equal(edited, Common.FileUtility.ReadMotorolaS(s19, out int start, out int entry, out string name));
             Assert.Equal(0x1000, start);
@@ -379,7 +379,7 @@ namespace Security.Tests
         public void ClosingSavesSettingsAboutAndClean()
         {
             frmMain main = NewMain();
-            string bin = File("prog.bin", Prog09());
+            string bin = WriteFile("prog.bin", Prog09());
             Open(main, bin, Binary("rdb6809", 0x1000));
             Form about = null;
             using (Answer(f => { about = f; Result(DialogResult.OK)(f); })) Click(main, "mnuOtherVer_Click");
@@ -413,10 +413,10 @@ namespace Security.Tests
             try
             {
                 frmMain main = NewMain();
-                Open(main, File("long.bin", Long), Binary("rdb6809", 0x1000));
+                Open(main, WriteFile("long.bin", Long), Binary("rdb6809", 0x1000));
                 var txt = Get<RichTextBox>(main, "txtMain");
                 txt.Select(txt.GetFirstCharIndexFromLine(txt.Lines.Length - 2), 0);
-                Open(main, File("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
+                Open(main, WriteFile("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
             }
             finally
             {
@@ -430,7 +430,7 @@ namespace Security.Tests
         public void SearchCurrentScrollsTheCaretLineIntoView()
         {
             frmMain main = NewMain();
-            Open(main, File("long.bin", Long), Binary("rdb6809", 0x1000));
+            Open(main, WriteFile("long.bin", Long), Binary("rdb6809", 0x1000));
             var txt = Get<RichTextBox>(main, "txtMain");
             txt.Select(txt.GetFirstCharIndexFromLine(5), 0);
             for (int i = 0; i < 30; i++) Call(txt, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, -120));
@@ -454,7 +454,7 @@ namespace Security.Tests
         public void DumpEditModeTakesTypedKeys()
         {
             frmMain main = NewMain();
-            Open(main, File("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
+            Open(main, WriteFile("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
             Click(main, "mnuViewDump_Click");
             var dump = Get<frmDumpDialog>(main, "dumpDlg");
             var txt = Get<RichTextBox>(main, "txtMain");
@@ -475,7 +475,7 @@ namespace Security.Tests
         public void DumpWorkAreaAsksToSaveTheDefinitionFile()
         {
             frmMain main = NewMain();
-            string bin = File("prog.bin", Prog09());
+            string bin = WriteFile("prog.bin", Prog09());
             Open(main, bin, Binary("rdb6809", 0x1000));
             Click(main, "mnuViewDump_Click");
             var dump = Get<frmDumpDialog>(main, "dumpDlg");
@@ -490,7 +490,7 @@ namespace Security.Tests
         public void DumpGoesToNearestAddress()
         {
             frmMain main = NewMain();
-            Open(main, File("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
+            Open(main, WriteFile("prog.bin", Prog09()), Binary("rdb6809", 0x1000));
             Click(main, "mnuViewDump_Click");
             var dump = Get<frmDumpDialog>(main, "dumpDlg");
             Action<Form> Addr(int a) => f => { Get<NumericUpDown>(f, "numAddr").Value = a; Click(f, "btnOK_Click"); };
