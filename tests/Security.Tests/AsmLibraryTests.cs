@@ -164,6 +164,13 @@ namespace Security.Tests
 
             Assert.Equal(-2, a.Execute(main, L(" LIB none.asm")));
             Assert.Contains(a.ErrorInformation, e => e.Code == 68);
+
+            // IMPORT assembles the file in the importer's 6309 mode and takes its labels.
+            Put("imp09.asm", " ORG $2000|ENT LDE #1");
+            var imp = Put("imp.asm", " IMPORT imp09.asm| LDX #ENT");
+            a = new Asm09Lib(false, true);
+            Assert.Equal(0, a.Execute(imp, File.ReadAllLines(imp)));
+            Assert.Equal(H("8E 20 00"), a.Object);
         }
 
         [Fact]

@@ -3107,7 +3107,7 @@ namespace AsmLibrary
                 fname = FileUtility.GetFilePath(fname, LibPath);
                 Encode.Encoding Encode;
                 var src = FileUtility.ReadTextEncode(fname, out Encode);
-                var asmlib = new Asm09Lib { LibPath = LibPath, IsCase = IsCase, IsOptimize = IsOptimize, Encoding = Encoding, IsUndefined = IsUndefined };
+                var asmlib = new Asm09Lib(IsOS9, Is6309) { LibPath = LibPath, IsCase = IsCase, IsOptimize = IsOptimize, Encoding = Encoding, IsUndefined = IsUndefined };
                 if (asmlib.Execute(fname, src) == ERROR)
                 {
                     throw new Exception(string.Format(AsmMsg.ErrorOccurred, fname));
