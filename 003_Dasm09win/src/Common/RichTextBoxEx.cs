@@ -227,7 +227,10 @@ namespace Common
                         // The band is one character high, using sy from GetCharSize. sy is set
                         // only when the font changes.
                         Rectangle r = new Rectangle(0, pt.Y, ClientRectangle.Width, sy);   //Rectangle構造体
-                        g.FillRectangle(new SolidBrush(LineColor), r);   //塗りつぶし
+                        using (SolidBrush brush = new SolidBrush(LineColor))
+                        {
+                            g.FillRectangle(brush, r);   //塗りつぶし
+                        }
                     }
                 }
             }

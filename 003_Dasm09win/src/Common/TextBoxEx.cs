@@ -275,7 +275,10 @@ namespace Common {
                                 // The band is one character height tall, from sy as measured by
                                 // GetCharSize, and spans the full client width.
                                 Rectangle lineRect = new Rectangle(0, pos.Y, this.ClientRectangle.Width, this.sy);
-                                g.FillRectangle(new SolidBrush(LineColor), lineRect);
+                                using (SolidBrush brush = new SolidBrush(LineColor))
+                                {
+                                    g.FillRectangle(brush, lineRect);
+                                }
                             }
                         }
                     }
