@@ -393,8 +393,8 @@ namespace Dasm09win
             }
             else
             {
-                // A backward scan starts at StartIndex itself.
-                for (int i = find.StartIndex; i >= 0; i--)
+                // A backward scan starts at StartIndex itself, or where the pattern last fits in obj.
+                for (int i = Math.Min(find.StartIndex, obj.Length - target.Length); i >= 0; i--)
                 {
                     if (IsArrayEqual(target, obj, i))
                     {
@@ -646,7 +646,7 @@ namespace Dasm09win
             int x = pos.X / sx;
             if ((y >= 0) && (y < list.Length) && (list[y].Length > 4) &&
                 int.TryParse(list[y].Substring(0, 4), System.Globalization.NumberStyles.HexNumber, null, out addr) &&
-                ((x >= 6 && x < 54) && !list[y].Substring(x / 3 * 3, 2).Equals("  ") || (x >= 59 && x < 75)))
+                ((x >= 6 && x < 54) && !list[y].Substring(x / 3 * 3, 2).Equals("  ") || (x >= 59 && x < 75) && !list[y].Substring((x - 59) * 3 + 6, 2).Equals("  ")))
             {
                 if (x < 54)
                 {
@@ -672,7 +672,7 @@ namespace Dasm09win
                 int x = e.X / sx;
                 if ((y < list.Length) && (list[y].Length > 4) &&
                     int.TryParse(list[y].Substring(0, 4), System.Globalization.NumberStyles.HexNumber, null, out addr) &&
-                    ((x >= 6 && x < 54) && !list[y].Substring(x / 3 * 3, 2).Equals("  ") || (x >= 59 && x < 75)))
+                    ((x >= 6 && x < 54) && !list[y].Substring(x / 3 * 3, 2).Equals("  ") || (x >= 59 && x < 75) && !list[y].Substring((x - 59) * 3 + 6, 2).Equals("  ")))
                 {
                     if (x < 54)
                     {
@@ -845,6 +845,8 @@ namespace Dasm09win
         }
         private void Delete()
         {
+            // Deletion starts at the lower end of the selection, whichever way it was dragged.
+            curAddr = selectStartAddr = (curAddr < selectStartAddr) ? curAddr : selectStartAddr;
             for (int i = 0; i < bytes; i++)
             {
                 if (obj.Length > 1)
@@ -1039,10 +1041,13 @@ namespace Dasm09win
         public void MoveToCurrent(byte[] bin, int current, int bytes)
         {
             // Updates from the main listing are ignored while editing, so they never overwrite
-            // bytes not yet committed. The address is checked against the old buffer before the
-            // new one is taken.
+            // bytes not yet committed. The new buffer is taken first, and its length sets the
+            // scroll range and bounds the address.
             if (!isEdit)
             {
+                obj = bin;
+                scrlDump.Maximum = GetListLength() - 1;
+                SetScrlParam();
                 // アドレスが正当な場合のみ
                 if (current >= startAddr && current < startAddr + obj.Length)
                 {
@@ -1050,7 +1055,12 @@ namespace Dasm09win
                     this.bytes = bytes;
                     scrlDump.Value = ((curAddr - startAddr) / 256) * 21;
                 }
-                obj = bin;
+                else if (curAddr >= startAddr + obj.Length)
+                {
+                    // A cursor past the end of a shorter buffer is pulled back to its last byte.
+                    curAddr = selectStartAddr = startAddr + obj.Length - 1;
+                    this.bytes = 1;
+                }
                 reset = -1;
                 picDump.Invalidate();
                 this.Refresh();

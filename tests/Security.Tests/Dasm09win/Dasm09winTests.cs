@@ -335,6 +335,20 @@ namespace Security.Tests
             var calc = Get<frmCalcDialog>(main, "calcDlg");
             forms.Add(calc);
             Assert.Equal("$48454C", Get<TextBox>(calc, "txtExp").Text);
+
+            // A backward search from the last byte stays inside the buffer.
+            Set(dump, "curAddr", 0x1100); Set(dump, "selectStartAddr", 0x1100); Set(dump, "bytes", 1);
+            Click(dump, "mnuSearchFind_Click");
+            Assert.True(Get<Find>(dump, "find").Search(false));
+            // A shorter buffer from the listing pulls the cursor and the scroll back inside it.
+            Click(dump, "mnuSearchMoveEnd_Click");
+            dump.MoveToCurrent(edited.Take(16).ToArray(), 0x1100, 1);
+            var scroll = Get<VScrollBar>(dump, "scrlDump");
+            Assert.Equal((0x100F, 0, 3), (Get<int>(dump, "curAddr"), scroll.Value, scroll.Maximum));
+            // A forward drag ends on the upper byte; delete removes the selection from its lower end.
+            Set(dump, "selectStartAddr", 0x1003); Set(dump, "curAddr", 0x1004); Set(dump, "bytes", 2);
+            Click(dump, "mnuEditDel_Click");
+            Assert.Equal(edited.Take(3).Concat(edited.Skip(5).Take(11)), Get<byte[]>(dump, "obj"));
         }
 
         // Hex, binary, decimal, character and label operands, shown at 8, 16 and 32 bits, and in
@@ -468,6 +482,11 @@ namespace Security.Tests
             byte[] edited = Get<byte[]>(main, "Binary");
             Assert.Equal((Prog09().Length, 0x39, 0x41), (edited.Length, edited[3], edited[4]));
             Assert.Matches("1003 39 .*RTS", Listing(main));
+            // The text column of the last, partial row holds no byte past the end of the image.
+            Application.DoEvents();
+            int sx = Get<int>(dump, "sx"), sy = Get<int>(dump, "sy"), row = (edited.Length - 1) / 16 + 1;
+            Call(dump, "picDump_MouseDoubleClick", null, new MouseEventArgs(MouseButtons.Left, 2, 74 * sx + 1, row * sy + 1, 0));
+            Assert.False(Get<bool>(dump, "isEdit"));
         }
 
         // A work area defined from the dump asks to save the definition file, as one set in the listing does.
